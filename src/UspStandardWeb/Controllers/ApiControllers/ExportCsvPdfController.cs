@@ -1,0 +1,34 @@
+using System.Web;
+using System.Web.Http;
+using System.Web.Http.Tracing;
+using System.Web.Mvc;
+using log4net;
+using NReco.PdfGenerator;
+using Microsoft.AspNet.SignalR;
+using com.honeywell.usp.messagelibrary.app;
+using ApplicationLogger;
+using System.Web.Hosting;
+using IniConfig;
+using System.Net.Mail;
+
+
+namespace UspStandardWeb.Controllers.ApiControllers
+{
+    public partial class ExportCsvPdfController : System.Web.Mvc.Controller
+    {
+       
+        /// <summary>
+        /// Detector model codes run from 1 to 9 without gaps, and no model uses zero. Give any new
+        /// model its own unused value.
+        /// </summary>
+        private const int BWCLIP = 1;
+        private const int BWCLIP4 = 2;
+        private const int BWGASALERTMICROCLIP = 3;
+        private const int BWGASALERTMAXXT = 4;
+        private const int BWGASALERTQUATTRO = 5;
+        private const int BWGASALERTMICRO5 = 6;
+        private const int BWSOLO = 7;
+        private const int BWULTRA = 8;
+        private const int BWGASALERTEXTREME = 9;
+    }
+}

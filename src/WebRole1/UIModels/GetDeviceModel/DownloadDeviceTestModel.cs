@@ -1,0 +1,19 @@
+using System.Runtime.Serialization;
+
+namespace WebRole1.UIModels.GetDeviceModel
+{
+    /// <summary>
+    /// Identifies one device by serial number and product for a test-result download.
+    /// </summary>
+    [DataContract]
+    public  class DownloadDeviceTestModel
+    {
+        [DataMember]
+        public string SerialNumber { get; set; }
+        [DataMember]
+        public long ProductId { get; set; }
+        [DataMember]
+        public string ProductName { get; set; }
+
+    }
+}
