@@ -1,5 +1,4 @@
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.database;
 using com.honeywell.usp.message.operations.database;
 using Newtonsoft.Json.Linq;
 using System;

@@ -9,7 +9,7 @@ namespace UspStandardWeb.Models
     {
         public string Decodebase64(string data)
         {
-            return HttpUtility.UrlDecode(data);
+            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(data));
         }
 
         /// <summary>

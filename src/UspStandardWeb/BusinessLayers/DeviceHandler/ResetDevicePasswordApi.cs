@@ -11,11 +11,7 @@ using Newtonsoft.Json;
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.operations.devicemanagement;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.common.basic;
 using com.honeywell.usp.message.models.device.generic;
-using com.honeywell.usp.message.models.device.SnD;
-using com.honeywell.usp.message.models.other;
-using com.honeywell.usp.message.models.device;
 
 
 using UspStandardWeb.UIModels.GetDeviceModel;

@@ -1,24 +1,11 @@
 using com.honeywell.usp.common.applicationlogger;
-using com.honeywell.usp.message.device;
 using com.honeywell.usp.message.device.operations;
-using com.honeywell.usp.message.errorcode;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.configuration;
 using com.honeywell.usp.message.models.device.generic;
-using com.honeywell.usp.message.models.device.netsilver;
-using com.honeywell.usp.message.models.device.stingerplus;
-using com.honeywell.usp.message.models.errorcode;
-using com.honeywell.usp.message.models.shared;
-using com.honeywell.usp.message.operations;
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.operations.devicemanagement;
-using com.honeywell.usp.message.operations.packagemanagement;
-using com.honeywell.usp.message.operations.remotesupport;
-using com.honeywell.usp.message.operations.securitymanagement;
 using com.honeywell.usp.message.operations.systemsettings;
-using IniConfig;
 using log4net;
-using Microsoft.AspNet.SignalR.Json;
 using Microsoft.CSharp.RuntimeBinder;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -37,15 +24,11 @@ using UspStandardWeb.BusinessLayers.DeviceHandler;
 using UspStandardWeb.BusinessLayers.Utility;
 using UspStandardWeb.Helpers;
 using UspStandardWeb.Models;
-using UspStandardWeb.ResourceStrings;
 using UspStandardWeb.UIModels.CommonUIModel;
-using UspStandardWeb.UIModels.EventViewerUIModel;
 using UspStandardWeb.Utilities;
 using WebApplication.Utilities;
 using WebRole1.BusinessLayers.DeviceHandler;
 using System.IO.Compression;
-using com.honeywell.usp.message.models.device.configuration;
-using UspStandardWeb.Filters;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {

@@ -11,11 +11,8 @@ using com.honeywell.usp.message.operations.devicemanagement;
 using com.honeywell.usp.message.models.device.generic;
 using WebRole1.UIModels.GetDeviceModel;
 using com.honeywell.usp.message.operations.database;
-using com.honeywell.usp.message.deviceinformation;
-using com.honeywell.usp.message.deviceupdate;
 using UspStandardWeb.Models;
 using Newtonsoft.Json.Serialization;
-using com.honeywell.usp.message.operations.deviceupload;
 using UspStandardWeb.Helpers;
 using WebApplication.Utilities;
 

@@ -4,9 +4,7 @@ using System.Reflection;
 using log4net;
 
 using com.honeywell.usp.message.operations.user;
-using WebRole1.UIModels.OrganizationModel;
 using WebRole1.Helpers;
-using App.Common.FileHandler;
 using WebRole1.UIModels.LoginUIModel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,0 +1,172 @@
+// Stand-in for the maker's message library (see Messages.cs): members the web code uses.
+using System;
+using System.Collections.Generic;
+using ProtoBuf;
+
+namespace com.honeywell.usp.message.models.common
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class BasicQueryCondition
+    {
+        public bool IsRequireTotalCount { get; set; }
+        public int RequiredCount { get; set; }
+        public int StartIndex { get; set; }
+    }
+
+    public enum CommonProductType
+    {
+        NETSILVER, PRS
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DataMigration
+    {
+        public List<MigrationItem> MigrationItems { get; set; } = new List<MigrationItem>();
+        public int ProductType { get; set; }
+    }
+
+    public enum DeviceIPModeType
+    {
+        DHCP, STATIC
+    }
+
+    public enum ErrorCodeTable
+    {
+        INVALID_SESSION
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FilterByTime
+    {
+        public long From { get; set; }
+        public long To { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class MigrationItem
+    {
+        public string Language { get; set; }
+        public string MigrationFilePath { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class OrderBy
+    {
+        public bool IsAsc { get; set; }
+        public string OrderByOption { get; set; }
+    }
+
+    public enum ProductType
+    {
+        BIO, BW, IDockDevice, RAE, TelnetDevice, ToughbookDevice, Ultra, UnKnown
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.device.generic
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class BumpCalSensorDetail
+    {
+        public int ID { get; set; }
+        public string Name { get; set; }
+        public string Threshold { get; set; }
+        public string Unit { get; set; }
+        public string Value { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceCommandDetails
+    {
+        public DeviceCommandType DeviceCommandType { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public int Language { get; set; }
+        public List<BumpCalSensorDetail> SensorDetails { get; set; } = new List<BumpCalSensorDetail>();
+        public long SetDeviceTime { get; set; }
+        public string SetDeviceTimeZone { get; set; }
+        public string UpdatedPCBSerialNumber { get; set; }
+    }
+
+    public enum DeviceCommandType
+    {
+        EXIT_SHIPPING_MODE, OUTOFBOX_MODE, SET_IP_MODE_TYPE, STARTBUMP, STARTCAL, SYNC_DATE_TIME, SerialNumber_UsernamePasswordReset, UPDATE_PCB_SERIAL_NUMBER
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceCommonInfo
+    {
+        public string DeviceGateway { get; set; }
+        public string DeviceIPAddress { get; set; }
+        public int DeviceIPModeType { get; set; }
+        public string DeviceMacAddress { get; set; }
+        public string DeviceSubnetMask { get; set; }
+        public FirmwareVersion FirmwareVersion { get; set; }
+        public string ModelName { get; set; }
+        public long ProductId { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExportDeviceLogFilter
+    {
+        public string DeviceSerialNumber { get; set; }
+        public string ExportDeviceLogFor { get; set; }
+        public long LogDate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class Filter
+    {
+        public string FilterName { get; set; }
+        public List<string> FilterValues { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FilterRequest
+    {
+        public List<Filter> Filter { get; set; } = new List<Filter>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FirmwareVersion
+    {
+        public string FormattedVersion { get; set; }
+        public int Major { get; set; }
+        public int Minor { get; set; }
+        public int Revision { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class NReco
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UploadDeviceDataRequest
+    {
+        public FilterRequest FilterRequest { get; set; }
+        public bool IsSelectAll { get; set; }
+        public string LogType { get; set; }
+        public int StartIndex { get; set; }
+        public int pageSize { get; set; }
+    }
+
+}

@@ -1,0 +1,43 @@
+// Stand-in for the maker's system settings messages and models (see Messages.cs).
+using ProtoBuf;
+
+namespace com.honeywell.usp.message.models.systemsettings
+{
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SystemDetails
+    {
+        public string ComputerName { get; set; }
+        public string BuildDate { get; set; }
+        public string IpAddress { get; set; }
+        public string MacAddress { get; set; }
+        public string SystemVersion { get; set; }
+        public bool BuildDateSpecified { get; set; } = true;
+        public bool ComputerNameSpecified { get; set; } = true;
+        public bool IpAddressSpecified { get; set; } = true;
+        public bool MacAddressSpecified { get; set; } = true;
+        public bool SystemVersionSpecified { get; set; } = true;
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SystemSettings
+    {
+        public SystemDetails SystemDetails { get; set; }
+    }
+}
+
+namespace com.honeywell.usp.message.operations.systemsettings
+{
+    using com.honeywell.usp.message.models.systemsettings;
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSystemSettings
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSystemSettingsResponse
+    {
+        public int ErrorCode { get; set; }
+        public SystemSettings SystemSettings { get; set; }
+    }
+}
