@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 
 namespace AppService
 {
-    public class Store
+    public partial class Store
     {
         public const int UnknownUser = 101;
         public const int WrongPassword = 102;
