@@ -7,6 +7,7 @@ namespace com.honeywell.usp.message.device.operations
 {
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;

@@ -7,6 +7,7 @@ namespace com.honeywell.usp.message.models.common
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -75,6 +76,7 @@ namespace com.honeywell.usp.message.models.device.generic
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -167,6 +169,63 @@ namespace com.honeywell.usp.message.models.device.generic
         public string LogType { get; set; }
         public int StartIndex { get; set; }
         public int pageSize { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.errorcode
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    public enum ErrorCodeTable
+    {
+        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.user
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SecurityQuestion
+    {
+        public string Answer { get; set; }
+        public int Id { get; set; }
+        public string Question { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SecurityQuestions
+    {
+        public List<SecurityQuestion> SecurityQuestion { get; set; } = new List<SecurityQuestion>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UserListOrderBy
+    {
+        public bool IsAsc { get; set; }
+        public UserListOrderByOption UserListOrderByOption { get; set; }
+    }
+
+    public enum UserListOrderByOption
+    {
+        Email = 3, FirstName = 1, LastName = 2, Status = 4, UserName = 0
     }
 
 }

@@ -8,6 +8,7 @@ namespace com.honeywell.usp.message.operations.database
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.devicemanagement;
@@ -57,6 +58,28 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FolderPreferences
+    {
+        public string BulkUserExport { get; set; }
+        public string BulkUserImport { get; set; }
+        public string DataLogExport { get; set; }
+        public string DownloadGAMicro5 { get; set; }
+        public string ExportCertificate { get; set; }
+        public string ExportDatalog { get; set; }
+        public string ExportEventLog { get; set; }
+        public string ExportReport { get; set; }
+        public string ExportResults { get; set; }
+        public string LoadDock { get; set; }
+        public string LoadIdox { get; set; }
+        public string Migration { get; set; }
+        public string ReportTemplateUpload { get; set; }
+        public string SaveFileDock { get; set; }
+        public string SaveFileIdox { get; set; }
+        public string SaveReportSchedule { get; set; }
+        public string UpdateFirmware { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetInventoryDeviceList
     {
         public bool Archived { get; set; }
@@ -87,10 +110,36 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserFolderPreferences
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserFolderPreferencesResponse
+    {
+        public int ErrorCode { get; set; }
+        public FolderPreferences FolderPaths { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class RegisterDevices
     {
         public bool AutomaticallyRegister { get; set; }
         public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetUserFolderPreferences
+    {
+        public FolderPreferences FolderPaths { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetUserFolderPreferencesResponse
+    {
+        public int ErrorCode { get; set; }
     }
 
 }
@@ -100,6 +149,7 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -151,6 +201,219 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SendCommandToDeviceResponse
     {
+    }
+
+}
+
+namespace com.honeywell.usp.message.operations.user
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ActivateUser
+    {
+        public bool Activate { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddUser
+    {
+        public User User { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddUserResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddUserToRoles
+    {
+        public List<int> RoleIds { get; set; } = new List<int>();
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ChangePassword
+    {
+        public string NewPassword { get; set; }
+        public string NewPasswordConfirm { get; set; }
+        public string OldPassword { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CheckUserSecurityQuestions
+    {
+        public SecurityQuestions SecurityQuestions { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CheckUserSecurityQuestionsResponse
+    {
+        public string AccessToken { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteUser
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExtendSession
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllRoles
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllRolesResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<Role> Roles { get; set; } = new List<Role>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllUserName
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllUserNameResponse
+    {
+        public int ErrorCode { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRolesForUser
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSecurityQuestions
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSecurityQuestionsResponse
+    {
+        public int ErrorCode { get; set; }
+        public SecurityQuestions SecurityQuestions { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserList
+    {
+        public BasicQueryCondition BasicQueryCondition { get; set; }
+        public bool? DeviceAssigned { get; set; }
+        public List<string> FirstName { get; set; } = new List<string>();
+        public UserListOrderBy UserListOrderBy { get; set; }
+        public List<string> UserName { get; set; } = new List<string>();
+        public List<int> UserRoleId { get; set; } = new List<int>();
+        public List<int> UserStatus { get; set; } = new List<int>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserListResponse
+    {
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+        public List<User> Users { get; set; } = new List<User>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserSecurityQuestions
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserSecurityQuestionsResponse
+    {
+        public int ErrorCode { get; set; }
+        public SecurityQuestions SecurityQuestions { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ImportUserStatus
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ImportUsersFromCsv
+    {
+        public string FilePath { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RemoveUserFromRoles
+    {
+        public List<int> RoleIds { get; set; } = new List<int>();
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ResetPassword
+    {
+        public string NewPassword { get; set; }
+        public string NewPasswordConfirm { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetUserSecurityQuestions
+    {
+        public SecurityQuestions SecurityQuestions { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UnlockUser
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UnlockUserResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateActivationCode
+    {
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateBasicUserProfile
+    {
+        public User User { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateUser
+    {
+        public User User { get; set; }
     }
 
 }

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Reflection;
-using UspStandardWeb.UIModels;
+using UserUIModel = UspStandardWeb.UIModels.UserUIModel;
 using WebApplication.Utilities;
 namespace UspStandardWeb.BusinessLayers.UserHandler
 {

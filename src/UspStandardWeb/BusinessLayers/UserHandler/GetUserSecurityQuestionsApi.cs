@@ -6,7 +6,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Reflection;
 using WebApplication.Utilities;
-using WebRole1.UIModels;
+using CommonUIModel = WebRole1.UIModels.CommonUIModel;
 
 namespace UspStandardWeb.BusinessLayers.UserHandler
 {

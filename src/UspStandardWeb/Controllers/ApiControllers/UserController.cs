@@ -19,6 +19,7 @@ using com.honeywell.usp.message.models.errorcode;
 using UspStandardWeb.Helpers;
 using com.honeywell.usp.message.models.user;
 using com.honeywell.usp.common.applicationlogger;
+using UspStandardWeb.Filters;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {

@@ -2,16 +2,12 @@ using System;
 using System.Reflection;
 using WebRole1.Helpers;
 using WebRole1.UIModels.UserUIModel;
-using com.honeywell.usp.message.models.organization;
 using com.honeywell.usp.message.models.user;
-using com.honeywell.usp.message.operations.device.usermanagement.organization;
 using com.honeywell.usp.message.operations.user;
 using log4net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using WebApplication.Utilities;
-using com.honeywell.usp.message.deviceinformation;
-using com.honeywell.usp.message.deviceupdate;
 using com.honeywell.usp.message.models.common;
 using com.honeywell.usp.message.operations.devicemanagement;
 
