@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using com.honeywell.usp.message.models.systemsettings;
 using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
 using Newtonsoft.Json;
 
 namespace AppService
@@ -44,5 +45,9 @@ namespace AppService
         public string Password { get; set; }
         public int AvailableDays { get; set; }
         public bool ActivationCode { get; set; }
+        public bool DeviceAssigned { get; set; }
+        public int FailedLogins { get; set; }
+        public List<SecurityQuestion> SecurityAnswers { get; set; } = new List<SecurityQuestion>();
+        public FolderPreferences FolderPaths { get; set; }
     }
 }

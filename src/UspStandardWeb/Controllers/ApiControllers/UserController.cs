@@ -1635,7 +1635,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 response.AddHeader("Content-Type", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet");
                 string filePath = string.Format("UserImportTemplate_{0}.xlsx", lang);
                 response.AddHeader("Content-Disposition", string.Format("attachment; filename={0}", filePath));
-                var file = new System.IO.FileInfo(System.Web.HttpContext.Current.Server.MapPath(string.Format("~\\DataDump\\{0}", filePath)));
+                var file = new System.IO.FileInfo(System.Web.HttpContext.Current.Server.MapPath(string.Format("~/DataDump/{0}", filePath)));
                 Response.Cache.SetCacheability(HttpCacheability.NoCache);
                 Response.ClearContent();
                 Response.WriteFile(file.FullName);
