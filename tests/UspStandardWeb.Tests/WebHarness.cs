@@ -37,6 +37,7 @@ namespace UspStandardWeb.Tests
                 File.Copy(Path.Combine(source, name), Path.Combine(WebRoot, name), true);
             }
             CopyDirectory(Path.Combine(source, "Views"), Path.Combine(WebRoot, "Views"));
+            CopyDirectory(Path.Combine(source, "DataDump"), Path.Combine(WebRoot, "DataDump"));
             CopyDirectory(Path.Combine(source, "bin"), Path.Combine(WebRoot, "bin"));
             CopyDirectory(AppDomain.CurrentDomain.BaseDirectory, Path.Combine(WebRoot, "bin"));
             Directory.CreateDirectory(Path.Combine(WebRoot, "App_Data"));
@@ -167,6 +168,12 @@ namespace UspStandardWeb.Tests
                 output.Write(Encoding.UTF8.GetString(data, 0, length));
             }
 
+            public override void SendResponseFromFile(string filename, long offset, long length)
+            {
+                byte[] data = File.ReadAllBytes(filename).Skip((int)offset).Take(length < 0 ? int.MaxValue : (int)length).ToArray();
+                SendResponseFromMemory(data, data.Length);
+            }
+
             public override void EndOfRequest()
             {
                 Done.Set();
@@ -186,7 +193,7 @@ namespace UspStandardWeb.Tests
         }
 
         public string SessionToken { get; private set; }
-        public string Guid { get; private set; }
+        public string Guid { get; set; }
         public string CsrfHeader { get; private set; }
 
         /// <summary>
