@@ -23,9 +23,13 @@ namespace AppService
             listener.Prefixes.Add(url);
             RegisterUserHandlers();
             RegisterSystemHandlers();
+            RegisterDeviceHandlers();
         }
 
         public Store Store { get; }
+
+        /// <summary>The MessageGUID of the envelope being answered (a queued request keeps it as its id).</summary>
+        public string MessageGuid { get; private set; }
 
         /// <summary>Registers the answer to one message type; accessToken is the caller's AccessToken header.</summary>
         private void On<TRequest, TResponse>(Func<TRequest, string, TResponse> handler)
@@ -91,6 +95,7 @@ namespace AppService
             object response;
             lock (sync)
             {
+                MessageGuid = message.MessageGUID;
                 response = handler(message.MessageData, context.Request.Headers["AccessToken"]);
             }
             byte[] data;

@@ -6,6 +6,7 @@ using ProtoBuf;
 namespace com.honeywell.usp.message.device.operations
 {
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;

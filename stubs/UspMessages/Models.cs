@@ -6,6 +6,7 @@ using ProtoBuf;
 namespace com.honeywell.usp.message.models.common
 {
     using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
@@ -44,24 +45,10 @@ namespace com.honeywell.usp.message.models.common
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
-    public partial class FilterByTime
-    {
-        public long From { get; set; }
-        public long To { get; set; }
-    }
-
-    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class MigrationItem
     {
         public string Language { get; set; }
         public string MigrationFilePath { get; set; }
-    }
-
-    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
-    public partial class OrderBy
-    {
-        public bool IsAsc { get; set; }
-        public string OrderByOption { get; set; }
     }
 
     public enum ProductType
@@ -71,10 +58,78 @@ namespace com.honeywell.usp.message.models.common
 
 }
 
+namespace com.honeywell.usp.message.models.database
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DisplayColumn
+    {
+        public string ColumnName { get; set; }
+        public bool ColumnStatus { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DisplayColumnList
+    {
+        public List<DisplayColumn> DisplayColumn { get; set; } = new List<DisplayColumn>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FilterByTime
+    {
+        public long From { get; set; }
+        public long To { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class InventoryDevice
+    {
+        public bool Archived { get; set; }
+        public string AssignedTo { get; set; }
+        public int ConnectivityStatus { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public string DeviceName { get; set; }
+        public string DeviceStatus { get; set; }
+        public string DockSerialNumber { get; set; }
+        public long FirstCommunication { get; set; }
+        public long LastBump { get; set; }
+        public long LastCalibration { get; set; }
+        public long LastCommunication { get; set; }
+        public long LastDownload { get; set; }
+        public string Location { get; set; }
+        public bool NewlyAdded { get; set; }
+        public List<string> Sensors { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class OrderBy
+    {
+        public bool IsAsc { get; set; }
+        public string OrderByOption { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ProductNameWithCount
+    {
+        public int Count { get; set; }
+        public string ProductName { get; set; }
+    }
+
+}
+
 namespace com.honeywell.usp.message.models.device.generic
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -111,6 +166,7 @@ namespace com.honeywell.usp.message.models.device.generic
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceCommonInfo
     {
+        public int DeviceCategory { get; set; }
         public string DeviceGateway { get; set; }
         public string DeviceIPAddress { get; set; }
         public int DeviceIPModeType { get; set; }
@@ -167,6 +223,28 @@ namespace com.honeywell.usp.message.models.device.generic
         public string LogType { get; set; }
         public int StartIndex { get; set; }
         public int pageSize { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.user
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class Worker
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public List<string> SerialNumber { get; set; } = new List<string>();
+        public string UserName { get; set; }
     }
 
 }

@@ -7,6 +7,7 @@ namespace com.honeywell.usp.message.operations.database
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
@@ -14,8 +15,46 @@ namespace com.honeywell.usp.message.operations.database
     using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AssignDeviceToUser
+    {
+        public bool Assign { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BatchDataDownloadResponse
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceBatchOperationRequest
+    {
+        public List<DeviceSerialNumberInfo> DeviceSerialNumberInfo { get; set; } = new List<DeviceSerialNumberInfo>();
+        public DeviceStatusInfo DeviceStatusInfo { get; set; }
+        public GetInventoryDeviceList FilterRequest { get; set; }
+        public bool IsSetForAll { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceBatchOperationResponse
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceSerialNumberInfo
+    {
+        public int ProductType { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceStatusInfo
+    {
+        public int DeviceCount { get; set; }
+        public int DeviceStatusId { get; set; }
+        public string DeviceStatusName { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -57,23 +96,131 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllDeviceStatusResponse
+    {
+        public List<DeviceStatusInfo> DeviceStatusInfo { get; set; } = new List<DeviceStatusInfo>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllSerialNumber
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllSerialNumberResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<string> SerialNumber { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAutoDockDeviceList
+    {
+        public bool Archived { get; set; }
+        public List<string> AssignedTo { get; set; } = new List<string>();
+        public int ConnectivityStatus { get; set; }
+        public List<string> DeleteIPSubnetAddress { get; set; } = new List<string>();
+        public List<int> DeviceCategory { get; set; } = new List<int>();
+        public List<string> DeviceStatus { get; set; } = new List<string>();
+        public FilterByTime FirstCommunicationDate { get; set; }
+        public bool IsRequireProductNameWithCount { get; set; }
+        public FilterByTime LastBump { get; set; }
+        public FilterByTime LastCalibration { get; set; }
+        public FilterByTime LastCommunicationDate { get; set; }
+        public FilterByTime LastDownload { get; set; }
+        public List<string> Location { get; set; } = new List<string>();
+        public bool NewlyAdded { get; set; }
+        public OrderBy OrderBy { get; set; }
+        public List<string> ProductName { get; set; } = new List<string>();
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public bool Refresh { get; set; }
+        public List<string> ScanIPAddressPortList { get; set; } = new List<string>();
+        public List<string> ScanIPSubnetAddress { get; set; } = new List<string>();
+        public List<string> SerialNumber { get; set; } = new List<string>();
+        public bool SystemSettingIPSubnetAddressScan { get; set; }
+        public bool SystemSettingRefresh { get; set; }
+        public bool ViewDetectedDocksStatus { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAutoDockDeviceListResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<InventoryDevice> InventoryDevice { get; set; } = new List<InventoryDevice>();
+        public List<ProductNameWithCount> ProductNameWithCount { get; set; } = new List<ProductNameWithCount>();
+        public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceNames
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceNamesResponse
+    {
+        public List<string> DeviceNames { get; set; } = new List<string>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceSensorDisplay
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceSensorDisplayResponse
+    {
+        public int ErrorCode { get; set; }
+        public string SoloSensorsToDisplay { get; set; }
+        public string UltraSensorsToDisplay { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceStatus
+    {
+        public bool GetAll { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetInventoryDeviceList
     {
         public bool Archived { get; set; }
         public List<string> AssignedTo { get; set; } = new List<string>();
         public int ConnectivityStatus { get; set; }
+        public List<string> DeleteIPSubnetAddressList { get; set; } = new List<string>();
         public List<int> DeviceCategory { get; set; } = new List<int>();
         public List<string> DeviceStatus { get; set; } = new List<string>();
         public FilterByTime FirstCommunicationDate { get; set; }
         public bool IsRequireProductNameWithCount { get; set; }
+        public FilterByTime LastBump { get; set; }
+        public FilterByTime LastCalibration { get; set; }
         public FilterByTime LastCommunicationDate { get; set; }
+        public FilterByTime LastDownload { get; set; }
         public List<string> Location { get; set; } = new List<string>();
         public bool NewlyAdded { get; set; }
         public OrderBy OrderBy { get; set; }
         public List<string> ProductName { get; set; } = new List<string>();
+        public int ProductType { get; set; }
         public BasicQueryCondition QueryCondition { get; set; }
         public bool Refresh { get; set; }
+        public List<string> ScanIPAddressPortList { get; set; } = new List<string>();
+        public List<string> ScanIPSubnetAddressList { get; set; } = new List<string>();
         public List<string> SerialNumber { get; set; } = new List<string>();
+        public bool SystemSettingIPSubnetAddressScan { get; set; }
+        public bool SystemSettingRefresh { get; set; }
+        public bool ViewDetectedDocksStatus { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetInventoryDeviceListResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<InventoryDevice> InventoryDevice { get; set; } = new List<InventoryDevice>();
+        public List<ProductNameWithCount> ProductNameWithCount { get; set; } = new List<ProductNameWithCount>();
+        public int TotalCount { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -87,10 +234,53 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDisplayColumn
+    {
+        public string PageName { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDisplayColumnResponse
+    {
+        public DisplayColumnList DisplayColumnList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class LocationFields
+    {
+        public int LocationFieldId { get; set; }
+        public string LocationName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class RegisterDevices
     {
         public bool AutomaticallyRegister { get; set; }
         public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceArchived
+    {
+        public bool Archived { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceSensorDisplay
+    {
+        public string SoloSensorsToDisplay { get; set; }
+        public string UltraSensorsToDisplay { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetUserDisplayColumn
+    {
+        public DisplayColumnList DisplayColumnList { get; set; }
+        public string PageName { get; set; }
+        public string UserName { get; set; }
     }
 
 }
@@ -99,6 +289,7 @@ namespace com.honeywell.usp.message.operations.devicemanagement
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
@@ -132,6 +323,18 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRequestList
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRequestListResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<RequestInfo> Request { get; set; } = new List<RequestInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetRequestProcessedResult
     {
         public string MessageGUID { get; set; }
@@ -143,6 +346,19 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RequestInfo
+    {
+        public string CommandType { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public string MessageClass { get; set; }
+        public string MessageGUID { get; set; }
+        public long RequestTime { get; set; }
+        public string Result { get; set; }
+        public string Status { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SendCommandToDevice
     {
         public DeviceCommandDetails DeviceCommandDetails { get; set; }
@@ -151,6 +367,32 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SendCommandToDeviceResponse
     {
+        public int ErrorCode { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.operations.user
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllWorker
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllWorkerResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<Worker> Workers { get; set; } = new List<Worker>();
     }
 
 }

@@ -1,4 +1,5 @@
 using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
 using com.honeywell.usp.message.operations.database;
 using Newtonsoft.Json.Linq;
 using System;

@@ -8,8 +8,6 @@ using System.Reflection;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
-using com.honeywell.usp.message.models.web.request;
-using com.honeywell.usp.message.models.web.response;
 using com.honeywell.usp.message.models.database;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -25,6 +23,7 @@ using UspStandardWeb.UIModels.DataUIModel;
 using UspStandardWeb.BusinessLayers.DeviceHandler;
 using System.Resources;
 using UspStandardWeb.BusinessLayers.Utility;
+using static UspStandardWeb.USPConstants.USPConstants;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {
