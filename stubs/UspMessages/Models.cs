@@ -6,13 +6,12 @@ using ProtoBuf;
 namespace com.honeywell.usp.message.models.common
 {
     using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BasicQueryCondition
@@ -45,24 +44,10 @@ namespace com.honeywell.usp.message.models.common
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
-    public partial class FilterByTime
-    {
-        public long From { get; set; }
-        public long To { get; set; }
-    }
-
-    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class MigrationItem
     {
         public string Language { get; set; }
         public string MigrationFilePath { get; set; }
-    }
-
-    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
-    public partial class OrderBy
-    {
-        public bool IsAsc { get; set; }
-        public string OrderByOption { get; set; }
     }
 
     public enum ProductType
@@ -72,16 +57,81 @@ namespace com.honeywell.usp.message.models.common
 
 }
 
+namespace com.honeywell.usp.message.models.database
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DisplayColumn
+    {
+        public string ColumnName { get; set; }
+        public bool ColumnStatus { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DisplayColumnList
+    {
+        public List<DisplayColumn> DisplayColumn { get; set; } = new List<DisplayColumn>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FilterByTime
+    {
+        public long From { get; set; }
+        public long To { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class InventoryDevice
+    {
+        public bool Archived { get; set; }
+        public string AssignedTo { get; set; }
+        public int ConnectivityStatus { get; set; }
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public string DeviceName { get; set; }
+        public string DeviceStatus { get; set; }
+        public string DockSerialNumber { get; set; }
+        public long FirstCommunication { get; set; }
+        public long LastBump { get; set; }
+        public long LastCalibration { get; set; }
+        public long LastCommunication { get; set; }
+        public long LastDownload { get; set; }
+        public string Location { get; set; }
+        public bool NewlyAdded { get; set; }
+        public List<string> Sensors { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class OrderBy
+    {
+        public bool IsAsc { get; set; }
+        public string OrderByOption { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ProductNameWithCount
+    {
+        public int Count { get; set; }
+        public string ProductName { get; set; }
+    }
+
+}
+
 namespace com.honeywell.usp.message.models.device.generic
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetail
@@ -113,6 +163,7 @@ namespace com.honeywell.usp.message.models.device.generic
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceCommonInfo
     {
+        public int DeviceCategory { get; set; }
         public string DeviceGateway { get; set; }
         public string DeviceIPAddress { get; set; }
         public int DeviceIPModeType { get; set; }
@@ -177,12 +228,11 @@ namespace com.honeywell.usp.message.models.errorcode
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     public enum ErrorCodeTable
     {
@@ -195,12 +245,11 @@ namespace com.honeywell.usp.message.models.user
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SecurityQuestion
@@ -226,6 +275,15 @@ namespace com.honeywell.usp.message.models.user
     public enum UserListOrderByOption
     {
         Email = 3, FirstName = 1, LastName = 2, Status = 4, UserName = 0
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class Worker
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public List<string> SerialNumber { get; set; } = new List<string>();
+        public string UserName { get; set; }
     }
 
 }
