@@ -7,55 +7,18 @@ using System.Text;
 
 namespace GemBox.Spreadsheet
 {
-    /// <summary>
-    /// The field separator of a CSV file. new CsvType() is CommaDelimited. The export code also
-    /// keeps one as a string ("string culture = ListSeperatorByLocale();") and passes that string to
-    /// new CsvSaveOptions(string), so a CsvType converts to its name and back.
-    /// </summary>
-    public struct CsvType
+    /// <summary>The field separator of a CSV file; new CsvType() is CommaDelimited.</summary>
+    public enum CsvType
     {
-        private readonly bool semicolon;
-
-        private CsvType(bool semicolon)
-        {
-            this.semicolon = semicolon;
-        }
-
-        public static readonly CsvType CommaDelimited = new CsvType(false);
-        public static readonly CsvType SemicolonDelimited = new CsvType(true);
-
-        internal char Separator
-        {
-            get { return semicolon ? ';' : ','; }
-        }
-
-        public override string ToString()
-        {
-            return semicolon ? "SemicolonDelimited" : "CommaDelimited";
-        }
-
-        public static implicit operator string(CsvType type)
-        {
-            return type.ToString();
-        }
+        CommaDelimited,
+        SemicolonDelimited
     }
 
     public sealed class CsvSaveOptions
     {
         public CsvSaveOptions(CsvType type)
         {
-            Separator = type.Separator;
-        }
-
-        /// <summary>Takes the name of a CsvType: "CommaDelimited" or "SemicolonDelimited".</summary>
-        public CsvSaveOptions(string type)
-        {
-            if (string.Equals(type, CsvType.CommaDelimited.ToString(), StringComparison.OrdinalIgnoreCase))
-                Separator = ',';
-            else if (string.Equals(type, CsvType.SemicolonDelimited.ToString(), StringComparison.OrdinalIgnoreCase))
-                Separator = ';';
-            else
-                throw new ArgumentException("Unknown CSV type: " + type, "type");
+            Separator = type == CsvType.SemicolonDelimited ? ';' : ',';
         }
 
         /// <summary>Formats numbers and dates in the file. Unset, the invariant culture is used.</summary>

@@ -254,12 +254,3 @@ namespace GemBox.Spreadsheet
     {
     }
 }
-
-// The export code has "using GemBox.Spreadsheet.Charts;" but uses nothing from it. A namespace
-// is only seen by other assemblies when it holds a type, so this one holds a placeholder.
-namespace GemBox.Spreadsheet.Charts
-{
-    internal static class NamespacePlaceholder
-    {
-    }
-}

@@ -124,6 +124,11 @@ namespace com.honeywell.usp.message.models.device.generic
         public string SerialNumber { get; set; }
     }
 
+    public enum EventType
+    {
+        CUSTOM_OVERRANGE, EXTRA_HIGH_ALARM, EXTRA_LOW_ALARM, HIGH_ALARM, LOW_ALARM, MAN_DOWN_ALARM, MULTI_ALARM, NO_ALARM, PEAK_EXPOSURE, R1_OVERLIMIT_OVERRRANGE, SENSOR_ALARM, SENSOR_NEGATIVE_ALARM, STEL_ALARM, STEL_HIGH_ALARM, STEL_LOW_ALARM, TWA_ALARM, ZERO
+    }
+
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ExportDeviceLogFilter
     {

@@ -1,6 +1,4 @@
-using com.honeywell.usp.busDevice;
 using com.honeywell.usp.common.applicationlogger;
-using com.honeywell.usp.common.iniconfig;
 using GemBox.Spreadsheet;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -14,10 +12,8 @@ using System.Web.Mvc;
 using System.Xml.Linq;
 
 using UspStandardWeb.BusinessLayers;
-using UspStandardWeb.BusinessLayers.CRUD;
 using UspStandardWeb.BusinessLayers.Utility;
 using UspStandardWeb.Models;
-using UspStandardWeb.Providers;
 using Microsoft.AspNet.SignalR;
 namespace UspStandardWeb.Controllers.ApiControllers
 {

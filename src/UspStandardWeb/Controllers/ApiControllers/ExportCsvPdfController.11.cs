@@ -498,7 +498,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 SeparatorSet = CsvType.CommaDelimited;
             }
             //Just for debugging, creates a log file of the set seperator and locale. 
-            File.WriteAllText("C:\\ProgramData\\HONEYWELL\\SafetySuite\\DeviceConfigurator\\SeperatorMVC.txt",
+            System.IO.File.WriteAllText("C:\\ProgramData\\HONEYWELL\\SafetySuite\\DeviceConfigurator\\SeperatorMVC.txt",
                 string.Format("Locale: {0}  Seperator: {1}", CultureInfo.CurrentCulture.Name, SeparatorSet));
             return SeparatorSet;
 

@@ -12,7 +12,6 @@ using System.Threading;
 using System.Web;
 using System.Web.Mvc;
 using UspStandardWeb.BusinessLayers.Utility;
-using UspStandardWeb.Filters;
 using UspStandardWeb.Models;
 using UspStandardWeb.USPConstants;
 

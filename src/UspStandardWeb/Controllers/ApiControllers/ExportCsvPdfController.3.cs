@@ -11,11 +11,8 @@ using System.Web;
 using System.Web.Mvc;
 using System.Web.UI;
 using System.Globalization;
-using UspStandardWeb.Logic;
 using com.honeywell.usp.common.applicationlogger;
 using UspStandardWeb.USPConstants;
-using UspStandardWeb.USPMessages;
-using com.honeywell.usp.messagelibrary;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {

@@ -1,5 +1,4 @@
 using GemBox.Spreadsheet;
-using IniConfig;
 using log4net;
 using log4net.Config;
 using Newtonsoft.Json;

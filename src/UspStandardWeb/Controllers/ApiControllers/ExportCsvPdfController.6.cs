@@ -7,11 +7,9 @@ using System.Linq;
 using System.Web.Mvc;
 using com.honeywell.usp.common.applicationlogger;
 using GemBox.Spreadsheet;
-using IniConfig.Implementation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UspStandardWeb.BusinessLayers.Utility;
-using UspStandardWeb.Classes;
 using UspStandardWeb.USPConstants;
 using System.Threading;
 
@@ -1379,7 +1377,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                         // appended. CreateDirectory does nothing when the folder already exists.
                         Directory.CreateDirectory(pathString);
                         var Pathx = pathString + "_Calibration.csv";
-                        string culture = ListSeperatorByLocale();
+                        CsvType culture = ListSeperatorByLocale();
                         // FormatProvider is the thread culture set from userLocale at entry, so
                         // numbers and dates in the file follow that locale.
                         ExF.Save(Pathx, new GemBox.Spreadsheet.CsvSaveOptions(culture) { FormatProvider = CultureInfo.CurrentCulture });

@@ -11,11 +11,8 @@ using System.Text;
 using System.Web.Mvc;
 using NReco.PdfGenerator;
 using System.Data.OleDb;
-using INI;
 using GemBox.Spreadsheet;
-using com.honeywell.usp.messagelibrary;
 using System.Collections.Generic;
-using UspStandardWeb.Code.Helper;
 using System.Web.Util;
 using System.Web.Mvc.Filters;
 
@@ -23,8 +20,6 @@ namespace UspStandardWeb.Controllers.ApiControllers
 {
     public partial class ExportCsvPdfController : Controller
     {
-        private string Curdatetime;
-
         public void CSVDownload(string Path)
         {
             string filename="History_";

@@ -14,32 +14,20 @@ using System.Web.Script.Serialization;
 using System.Data;
 using System.Web.Mvc;
 using Newtonsoft.Json;
-using HoneywellGasManagerWeb;
 using Newtonsoft.Json.Linq;
-using UspStandardWeb.BusinessLayers.Instrument;
-using UspStandardWeb.BusinessLayers.Settings;
-using UspStandardWeb.BusinessLayers.Database;
 using System.Xml.Linq;
-using UspStandardWeb.BusinessLayers.Jobs;
 using System.Xml.XPath;
-using UspStandardWeb.BusinessLayers.Models;
 using UspStandardWeb.BusinessLayers.Utility;
-using UspStandardWeb.BusinessLayers.Configurations;
-using UspStandardWeb.BusinessLayers.TransactionHistory;
-using UspStandardWeb.BusinessLayers.Transaction;
 using System.Reflection;
 using GemBox.Spreadsheet;
 using static UspStandardWeb.USPConstants.USPConstants;
-using System.Web.Services;
 using System.Web.UI.WebControls.WebParts;
-using GemBox.Spreadsheet.Charts;
 using com.honeywell.usp.common.applicationlogger;
 using System.Web.Security;
 using NReco.PdfGenerator;
 using System.Diagnostics.Eventing.Reader;
 using Microsoft.Win32;
 using System.Net.Mail;
-using UspStandardWeb.Commands;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {

@@ -1,5 +1,4 @@
 using GemBox.Spreadsheet;
-using GemBox.Spreadsheet.Charts;
 using log4net;
 using Newtonsoft.Json.Linq;
 using System;
@@ -9,15 +8,10 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Web;
 using System.Web.Mvc;
-using UspStandardWeb.App_GlobalResources;
 using UspStandardWeb.BusinessLayers;
-using UspStandardWeb.BusinessLayers.CommonModels;
-using UspStandardWeb.BusinessLayers.DataServices;
 using UspStandardWeb.BusinessLayers.Utility;
 using UspStandardWeb.Models;
-using UspStandardWeb.Models.Attribute;
 using UspStandardWeb.USPConstants;
-using UspStandardWeb.Validation;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {

@@ -5,10 +5,7 @@ using System.Web.Mvc;
 using log4net;
 using NReco.PdfGenerator;
 using Microsoft.AspNet.SignalR;
-using com.honeywell.usp.messagelibrary.app;
-using ApplicationLogger;
 using System.Web.Hosting;
-using IniConfig;
 using System.Net.Mail;
 
 
@@ -30,5 +27,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
         private const int BWSOLO = 7;
         private const int BWULTRA = 8;
         private const int BWGASALERTEXTREME = 9;
+
+        private enum ModelTypes { BWClip = BWCLIP, BWClip4 = BWCLIP4, MicroClip = BWGASALERTMICROCLIP, MaxXT = BWGASALERTMAXXT, Quattro = BWGASALERTQUATTRO, Micro5 = BWGASALERTMICRO5, Solo = BWSOLO, Ultra = BWULTRA, Extreme = BWGASALERTEXTREME }
     }
 }
