@@ -50,5 +50,11 @@ namespace UspStandardWeb.USPConstants
             InvalidConfigFile,
             ConfigurationFileOpenCloseFailed
         }
+
+        /// <summary>
+        /// BW model names with the spaces removed. A BW Clip keeps no datalog interval, so its
+        /// interval is shown as NA.
+        /// </summary>
+        public static readonly string[] bwDeviceType = { "BWUltra", "BWSolo", "BWClip4", "BWClip" };
     }
 }
