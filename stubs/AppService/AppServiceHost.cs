@@ -23,6 +23,7 @@ namespace AppService
             listener.Prefixes.Add(url);
             RegisterUserHandlers();
             RegisterSystemHandlers();
+            RegisterMaintenanceHandlers();
         }
 
         public Store Store { get; }

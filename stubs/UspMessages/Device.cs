@@ -7,6 +7,7 @@ namespace com.honeywell.usp.message.device.operations
 {
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -16,6 +17,8 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DataMigrationResponse
     {
+        public int ErrorCode { get; set; }
+        public string RequestId { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -26,6 +29,13 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDeviceMigrationStatusResponse
     {
+        public int ErrorCode { get; set; }
+        public List<string> FailedItems { get; set; } = new List<string>();
+        public bool IsFinished { get; set; }
+        public List<string> MigratedItems { get; set; } = new List<string>();
+        public int Progress { get; set; }
+        public string RequestId { get; set; }
+        public string Status { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -36,6 +46,8 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetIqMigrationConfigResponse
     {
+        public int ErrorCode { get; set; }
+        public IqMigrationConfig IqMigrationConfig { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -47,6 +59,10 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetStartUpDetailsResponse
     {
+        public int ErrorCode { get; set; }
+        public bool IsAppServiceReady { get; set; }
+        public bool IsMigrationReminderRequired { get; set; }
+        public string SystemVersion { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -58,11 +74,14 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class IqMigrationConfig
     {
+        public string DataFolder { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class StartIqMigrationByTime
     {
+        public long From { get; set; }
+        public long To { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -74,6 +93,7 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UpdateMigrationDataResponse
     {
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -84,6 +104,10 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UploadLogResponse
     {
+        public int ErrorCode { get; set; }
+        public bool IsFinished { get; set; }
+        public int Progress { get; set; }
+        public string RequestId { get; set; }
     }
 
 }

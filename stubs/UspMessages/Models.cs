@@ -7,6 +7,7 @@ namespace com.honeywell.usp.message.models.common
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -75,6 +76,7 @@ namespace com.honeywell.usp.message.models.device.generic
 {
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -167,6 +169,79 @@ namespace com.honeywell.usp.message.models.device.generic
         public string LogType { get; set; }
         public int StartIndex { get; set; }
         public int pageSize { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.errorcode
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    public enum ErrorCodeTable
+    {
+        INVALID_INPUT = 400
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.systemsettings
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ActivateDeviceLicenseInRTM
+    {
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddLicenseKey
+    {
+        public string LicenseKey { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EmailSettings
+    {
+        public string EmailAccount { get; set; }
+        public bool IsAuthenticationEnabled { get; set; }
+        public bool IsRequireSSL { get; set; }
+        public string Password { get; set; }
+        public int Port { get; set; }
+        public string Server { get; set; }
+        public string Username { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EnableRTMLicense
+    {
+        public string Email { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RTMConfig
+    {
+        public string ServerUrl { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateRTMAppKey
+    {
+        public string AppKey { get; set; }
     }
 
 }

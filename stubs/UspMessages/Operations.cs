@@ -8,6 +8,7 @@ namespace com.honeywell.usp.message.operations.database
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.devicemanagement;
@@ -87,10 +88,29 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetProxyServer
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class RegisterDevices
     {
         public bool AutomaticallyRegister { get; set; }
         public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SaveProxyServer
+    {
+        public bool IsValidating { get; set; }
+        public ProxyServerConfiguration ProxyServerConfiguration { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SaveProxyServerResponse
+    {
+        public int ErrorCode { get; set; }
+        public bool Success { get; set; }
     }
 
 }
@@ -100,6 +120,7 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     using com.honeywell.usp.message.device.operations;
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
     using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
@@ -150,6 +171,168 @@ namespace com.honeywell.usp.message.operations.devicemanagement
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SendCommandToDeviceResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.operations.systemsettings
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EmailSettingsRequest
+    {
+        public EmailSettings EmailSettings { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EmailSettingsResponse
+    {
+        public int ErrorCode { get; set; }
+        public string ErrorMessage { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetEmailSettings
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetEmailSettingsResponse
+    {
+        public EmailSettings EmailSettings { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLicenseDetails
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLicenseDetailsResponse
+    {
+        public int ErrorCode { get; set; }
+        public bool IsLicensed { get; set; }
+        public int LicensedDeviceCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLicenseEmails
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLicenseEmailsResponse
+    {
+        public List<string> Emails { get; set; } = new List<string>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocalSystemSetting
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocalSystemSettingResponse
+    {
+        public string DateFormat { get; set; }
+        public int ErrorCode { get; set; }
+        public string Language { get; set; }
+        public string TimeZone { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRTMConfig
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRTMConfigResponse
+    {
+        public int ErrorCode { get; set; }
+        public RTMConfig RTMConfig { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRTMLicenseKeys
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetRTMLicenseKeysResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<string> LicenseKeys { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSoftwareRegistration
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSoftwareRegistrationResponse
+    {
+        public int ErrorCode { get; set; }
+        public bool IsMigrationReminderRequired { get; set; }
+        public bool IsRegistered { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ManageEmail
+    {
+        public string Email { get; set; }
+        public bool IsRemove { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RefreshEmails
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RefreshRTMLicense
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RegisterSoftware
+    {
+        public string Email { get; set; }
+        public string RegistrationKey { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetSystemSettings
+    {
+        public SystemSettings SystemSettings { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class TestEmailSettingsRequest
+    {
+        public EmailSettings EmailSettings { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateRTMConfig
+    {
+        public RTMConfig RTMConfig { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpgradeSoftware
     {
     }
 

@@ -22,6 +22,9 @@ namespace com.honeywell.usp.message.models.systemsettings
     public partial class SystemSettings
     {
         public SystemDetails SystemDetails { get; set; }
+        public string Language { get; set; }
+        public string DateFormat { get; set; }
+        public string TimeZone { get; set; }
     }
 }
 
@@ -39,5 +42,26 @@ namespace com.honeywell.usp.message.operations.systemsettings
     {
         public int ErrorCode { get; set; }
         public SystemSettings SystemSettings { get; set; }
+    }
+}
+
+namespace com.honeywell.usp.message.operations.database
+{
+    /// <summary>The proxy the service goes out through; also the answer to GetProxyServer.</summary>
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ProxyServerConfiguration
+    {
+        public enum ProxyOption
+        {
+            ProxyNone, ProxyNamePort, ProxyPacFile
+        }
+
+        public ProxyOption ProxyOptionSpecified { get; set; }
+        public string PacFileUrl { get; set; }
+        public string ProxyServer { get; set; }
+        public int ProxyPort { get; set; }
+        public bool IsProxyAuthenticationEnabled { get; set; }
+        public string ProxyUsername { get; set; }
+        public string ProxyPassword { get; set; }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Web.Mvc;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using com.honeywell.usp.message.operations;
 using com.honeywell.usp.message.operations.database;
 using UspStandardWeb.BusinessLayers.SystemSettingHandler;
 using UspStandardWeb.Models;
@@ -70,7 +69,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 ProxyServerSettingsApi proxyServerSettingsApi = new ProxyServerSettingsApi();
                 Guid sessionId = Guid.NewGuid();
-                GetProxyServerResponse result = proxyServerSettingsApi.GetProxySettings(sessionId);
+                ProxySettingsRequestHeader result = proxyServerSettingsApi.GetProxySettings(sessionId);
                 serialized = JsonConvert.SerializeObject(result);
                 return JObject.Parse(serialized);
             }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using com.honeywell.usp.common.applicationlogger;
-using com.honeywell.usp.message.models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Web;
