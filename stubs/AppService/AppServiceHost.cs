@@ -24,6 +24,7 @@ namespace AppService
             RegisterUserHandlers();
             RegisterSystemHandlers();
             RegisterDeviceHandlers();
+            RegisterMaintenanceHandlers();
         }
 
         public Store Store { get; }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using com.honeywell.usp.message.models.common;
 using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
 using com.honeywell.usp.message.models.user;
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.operations.devicemanagement;
@@ -231,6 +232,10 @@ namespace AppService
                     return new SendCommandToDeviceResponse { ErrorCode = Store.InvalidSession };
                 }
                 var details = request.DeviceCommandDetails;
+                if (details != null && details.DeviceCommandType == DeviceCommandType.SET_IP_MODE_TYPE)
+                {
+                    return SetNetworkParams(details, token);
+                }
                 if (details == null || details.DeviceCommonInfo == null || Store.FindDevice(details.DeviceCommonInfo.SerialNumber) == null)
                 {
                     return new SendCommandToDeviceResponse { ErrorCode = Store.NotFound };

@@ -9,13 +9,17 @@ namespace com.honeywell.usp.message.device.operations
     using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DataMigrationResponse
     {
+        public int ErrorCode { get; set; }
+        public string RequestId { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -26,6 +30,13 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDeviceMigrationStatusResponse
     {
+        public int ErrorCode { get; set; }
+        public List<string> FailedItems { get; set; } = new List<string>();
+        public bool IsFinished { get; set; }
+        public List<string> MigratedItems { get; set; } = new List<string>();
+        public int Progress { get; set; }
+        public string RequestId { get; set; }
+        public string Status { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -36,6 +47,8 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetIqMigrationConfigResponse
     {
+        public int ErrorCode { get; set; }
+        public IqMigrationConfig IqMigrationConfig { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -47,6 +60,10 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetStartUpDetailsResponse
     {
+        public int ErrorCode { get; set; }
+        public bool IsAppServiceReady { get; set; }
+        public bool IsMigrationReminderRequired { get; set; }
+        public string SystemVersion { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -58,11 +75,14 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class IqMigrationConfig
     {
+        public string DataFolder { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class StartIqMigrationByTime
     {
+        public long From { get; set; }
+        public long To { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -74,6 +94,7 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UpdateMigrationDataResponse
     {
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -84,6 +105,10 @@ namespace com.honeywell.usp.message.device.operations
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UploadLogResponse
     {
+        public int ErrorCode { get; set; }
+        public bool IsFinished { get; set; }
+        public int Progress { get; set; }
+        public string RequestId { get; set; }
     }
 
 }

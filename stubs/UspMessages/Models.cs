@@ -9,9 +9,11 @@ namespace com.honeywell.usp.message.models.common
     using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BasicQueryCondition
@@ -40,7 +42,7 @@ namespace com.honeywell.usp.message.models.common
 
     public enum ErrorCodeTable
     {
-        INVALID_SESSION
+        INVALID_SESSION = 105
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -63,9 +65,11 @@ namespace com.honeywell.usp.message.models.database
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DisplayColumn
@@ -129,9 +133,11 @@ namespace com.honeywell.usp.message.models.device.generic
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetail
@@ -235,13 +241,71 @@ namespace com.honeywell.usp.message.models.errorcode
     using com.honeywell.usp.message.models.common;
     using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.models.user;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     public enum ErrorCodeTable
     {
-        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
+        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
+    }
+
+}
+
+namespace com.honeywell.usp.message.models.systemsettings
+{
+    using com.honeywell.usp.message.device.operations;
+    using com.honeywell.usp.message.models.common;
+    using com.honeywell.usp.message.models.database;
+    using com.honeywell.usp.message.models.device.generic;
+    using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.user;
+    using com.honeywell.usp.message.operations.database;
+    using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
+    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ActivateDeviceLicenseInRTM
+    {
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddLicenseKey
+    {
+        public string LicenseKey { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EmailSettings
+    {
+        public string EmailAccount { get; set; }
+        public bool IsAuthenticationEnabled { get; set; }
+        public bool IsRequireSSL { get; set; }
+        public string Password { get; set; }
+        public int Port { get; set; }
+        public string Server { get; set; }
+        public string Username { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class EnableRTMLicense
+    {
+        public string Email { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RTMConfig
+    {
+        public string ServerUrl { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateRTMAppKey
+    {
+        public string AppKey { get; set; }
     }
 
 }
@@ -253,8 +317,10 @@ namespace com.honeywell.usp.message.models.user
     using com.honeywell.usp.message.models.database;
     using com.honeywell.usp.message.models.device.generic;
     using com.honeywell.usp.message.models.errorcode;
+    using com.honeywell.usp.message.models.systemsettings;
     using com.honeywell.usp.message.operations.database;
     using com.honeywell.usp.message.operations.devicemanagement;
+    using com.honeywell.usp.message.operations.systemsettings;
     using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SecurityQuestion
