@@ -23,4 +23,26 @@ namespace com.honeywell.usp.message.models.errorcode
 
         public T ErrorCode { get; set; }
     }
+
+    /// <summary>An answer to a request whose parameters fail validation.</summary>
+    public class ValidationErrorCode<T>
+    {
+        public ValidationErrorCode(T errorCode)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public T ErrorCode { get; set; }
+    }
+
+    /// <summary>An answer that the web app makes up itself (an empty request, a failure).</summary>
+    public class CustomErrorCode<T>
+    {
+        public CustomErrorCode(T errorCode)
+        {
+            ErrorCode = errorCode;
+        }
+
+        public T ErrorCode { get; set; }
+    }
 }

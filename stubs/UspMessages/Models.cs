@@ -2,25 +2,30 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.deviceupload;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.models.common
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BasicQueryCondition
     {
+        public long EventTime { get; set; }
         public bool IsRequireTotalCount { get; set; }
         public int RequiredCount { get; set; }
         public int StartIndex { get; set; }
+        public long StartTime { get; set; }
+        public long StopTime { get; set; }
     }
 
     public enum CommonProductType
@@ -61,16 +66,6 @@ namespace com.honeywell.usp.message.models.common
 
 namespace com.honeywell.usp.message.models.database
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DisplayColumn
     {
@@ -129,23 +124,21 @@ namespace com.honeywell.usp.message.models.database
 
 namespace com.honeywell.usp.message.models.device.generic
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetail
     {
         public int ID { get; set; }
         public string Name { get; set; }
+        public string Reading { get; set; }
         public string Threshold { get; set; }
         public string Unit { get; set; }
+        public string Value { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DataLogSummary
+    {
+        public string Key { get; set; }
         public string Value { get; set; }
     }
 
@@ -169,6 +162,8 @@ namespace com.honeywell.usp.message.models.device.generic
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceCommonInfo
     {
+        public string Add { get; set; }
+        public string Count { get; set; }
         public int DeviceCategory { get; set; }
         public string DeviceGateway { get; set; }
         public string DeviceIPAddress { get; set; }
@@ -181,6 +176,68 @@ namespace com.honeywell.usp.message.models.device.generic
         public string ProductName { get; set; }
         public int ProductType { get; set; }
         public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceDatalog
+    {
+        public List<DataLogSummary> DataLogSummary { get; set; } = new List<DataLogSummary>();
+        public long LogTime { get; set; }
+        public string SerialNumber { get; set; }
+        public string SessionId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceEvent
+    {
+        public int AlarmStatus { get; set; }
+        public int DeviceHistoryEventType { get; set; }
+        public long Duration { get; set; }
+        public long EventTime { get; set; }
+        public string PeakReading { get; set; }
+        public string SensorName { get; set; }
+        public string SerialNumber { get; set; }
+        public string SessionId { get; set; }
+        public string UnitName { get; set; }
+        public string Worker { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceLog
+    {
+        public string DeviceName { get; set; }
+        public long LogDate { get; set; }
+        public string LogType { get; set; }
+        public string ProductName { get; set; }
+        public int RecordCount { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceSession
+    {
+        public List<SensorSummary> SensorSummary { get; set; } = new List<SensorSummary>();
+        public string SerialNumber { get; set; }
+        public string SessionId { get; set; }
+        public long StartTime { get; set; }
+        public long StopTime { get; set; }
+        public string Worker { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceTestResult
+    {
+        public int DeviceTestType { get; set; }
+        public string Result { get; set; }
+        public List<BumpCalSensorDetail> SensorDetails { get; set; } = new List<BumpCalSensorDetail>();
+        public string SerialNumber { get; set; }
+        public long TestTime { get; set; }
+        public string Worker { get; set; }
+    }
+
+    public enum DeviceTestType
+    {
+        Base = 0, CalibrationHistory = 1
     }
 
     public enum EventType
@@ -210,6 +267,22 @@ namespace com.honeywell.usp.message.models.device.generic
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FirmwareInfo
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public List<FirmwareItem> FirmwareItems { get; set; } = new List<FirmwareItem>();
+        public bool ForceUpgrade { get; set; }
+        public bool SaveConfigurationData { get; set; }
+        public bool SpecifiedDevice { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class FirmwareItem
+    {
+        public string FirmwareFilePath { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class FirmwareVersion
     {
         public string FormattedVersion { get; set; }
@@ -224,11 +297,50 @@ namespace com.honeywell.usp.message.models.device.generic
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SensorCommonInfo
+    {
+        public string SensorName { get; set; }
+        public string UnitName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SensorSummary
+    {
+        public string AlarmStatus { get; set; }
+        public string AverageReading { get; set; }
+        public string MaximumReading { get; set; }
+        public string MinimumReading { get; set; }
+        public string STELReading { get; set; }
+        public SensorCommonInfo SensorCommonInfo { get; set; }
+        public string TWAReading { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SessionOfEvents
+    {
+        public List<DeviceEvent> DeviceEvent { get; set; } = new List<DeviceEvent>();
+        public string SessionId { get; set; }
+        public long StartTime { get; set; }
+        public long StopTime { get; set; }
+        public string Worker { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SummaryOfEvents
+    {
+        public long DateTime { get; set; }
+        public int EventCount { get; set; }
+        public int SessionCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UploadDeviceDataRequest
     {
         public FilterRequest FilterRequest { get; set; }
         public bool IsSelectAll { get; set; }
         public string LogType { get; set; }
+        public string SortBy { get; set; }
+        public string Sortvalue { get; set; }
         public int StartIndex { get; set; }
         public int pageSize { get; set; }
     }
@@ -237,35 +349,15 @@ namespace com.honeywell.usp.message.models.device.generic
 
 namespace com.honeywell.usp.message.models.errorcode
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     public enum ErrorCodeTable
     {
-        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
+        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, EmptyRequest = 10000, Failure = 10002, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, InvalidParameter = 10001, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
     }
 
 }
 
 namespace com.honeywell.usp.message.models.systemsettings
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ActivateDeviceLicenseInRTM
     {
@@ -312,16 +404,6 @@ namespace com.honeywell.usp.message.models.systemsettings
 
 namespace com.honeywell.usp.message.models.user
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SecurityQuestion
     {
@@ -351,6 +433,7 @@ namespace com.honeywell.usp.message.models.user
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class Worker
     {
+        public string Add { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public List<string> SerialNumber { get; set; } = new List<string>();

@@ -2,19 +2,21 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.deviceupload;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.operations.database
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class AssignDeviceToUser
     {
@@ -26,6 +28,8 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BatchDataDownloadResponse
     {
+        public string DevicesInProgress { get; set; }
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -74,11 +78,13 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DownloadDataFromDirectoryResponse
     {
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DownloadDataResponse
     {
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -94,6 +100,8 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ExportDeviceLogResponse
     {
+        public int ErrorCode { get; set; }
+        public string RequestInProgress { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -177,6 +185,67 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetBulkDatalogExportStatus
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetBulkDatalogExportStatusResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<string> ExportedFiles { get; set; } = new List<string>();
+        public List<string> FailedItems { get; set; } = new List<string>();
+        public bool IsFinished { get; set; }
+        public int Progress { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDatabaseUsedStatus
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDatabaseUsedStatusResponse
+    {
+        public long Capacity { get; set; }
+        public int ErrorCode { get; set; }
+        public int UsedPercentage { get; set; }
+        public long UsedRecords { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceDatalog
+    {
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceDatalogResponse
+    {
+        public List<DeviceDatalog> DeviceDatalog { get; set; } = new List<DeviceDatalog>();
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceEvents
+    {
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceEventsResponse
+    {
+        public List<DeviceEvent> DeviceEvent { get; set; } = new List<DeviceEvent>();
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDeviceNames
     {
     }
@@ -205,6 +274,23 @@ namespace com.honeywell.usp.message.operations.database
     public partial class GetDeviceStatus
     {
         public bool GetAll { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceTestResult
+    {
+        public int DeviceTestType { get; set; }
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceTestResultResponse
+    {
+        public List<DeviceTestResult> DeviceTestResult { get; set; } = new List<DeviceTestResult>();
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -254,11 +340,71 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetNonregisteredDevicesResponse
     {
+        public bool AutomaticallyRegister { get; set; }
+        public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetProxyServer
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSessionLogs
+    {
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+        public int TimeZone { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSessionLogsResponse
+    {
+        public List<DeviceSession> DeviceSession { get; set; } = new List<DeviceSession>();
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSessionsOfEvents
+    {
+        public List<int> AlarmStatus { get; set; } = new List<int>();
+        public List<int> DeviceHistoryEventType { get; set; } = new List<int>();
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+        public int TimeZone { get; set; }
+        public List<string> Worker { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSessionsOfEventsResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<SessionOfEvents> SessionsOfEvents { get; set; } = new List<SessionOfEvents>();
+        public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSummaryOfEvents
+    {
+        public List<int> AlarmStatus { get; set; } = new List<int>();
+        public List<int> DeviceHistoryEventType { get; set; } = new List<int>();
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+        public int TimeZone { get; set; }
+        public List<string> Worker { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetSummaryOfEventsResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<SummaryOfEvents> SummaryOfEvents { get; set; } = new List<SummaryOfEvents>();
+        public int TotalCount { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -286,6 +432,30 @@ namespace com.honeywell.usp.message.operations.database
     {
         public int ErrorCode { get; set; }
         public FolderPreferences FolderPaths { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetValidFiltersOfEvents
+    {
+        public int ProductType { get; set; }
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetValidFiltersOfEventsResponse
+    {
+        public List<int> AlarmStatus { get; set; } = new List<int>();
+        public List<int> DeviceHistoryEventType { get; set; } = new List<int>();
+        public int ErrorCode { get; set; }
+        public List<string> Worker { get; set; } = new List<string>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class InitBulkDatalogExport
+    {
+        public string FolderLocation { get; set; }
+        public List<string> SerialNumber { get; set; } = new List<string>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -355,16 +525,6 @@ namespace com.honeywell.usp.message.operations.database
 
 namespace com.honeywell.usp.message.operations.devicemanagement
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BatchDownloadData
     {
@@ -382,6 +542,8 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetailsResponse
     {
+        public int ErrorCode { get; set; }
+        public List<BumpCalSensorDetail> SensorDetails { get; set; } = new List<BumpCalSensorDetail>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -389,6 +551,45 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     {
         public string MessageGUID { get; set; }
         public string Operation { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDeviceDatalogResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDeviceEvent
+    {
+        public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDeviceTestResult
+    {
+        public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+        public List<int> DeviceTestType { get; set; } = new List<int>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDeviceTestResultResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLatestFirmware
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLatestFirmwareResponse
+    {
+        public int ErrorCode { get; set; }
+        public string FirmwareFilePath { get; set; }
+        public FirmwareVersion FirmwareVersion { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -412,6 +613,12 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetRequestProcessedResultResponse
     {
+        public int ErrorCode { get; set; }
+        public string FilePath { get; set; }
+        public bool Finished { get; set; }
+        public int Progress { get; set; }
+        public string Result { get; set; }
+        public string Status { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -439,20 +646,50 @@ namespace com.honeywell.usp.message.operations.devicemanagement
         public int ErrorCode { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpgradeFirmware
+    {
+        public FirmwareInfo FirmwareInfo { get; set; }
+        public bool bIsApplicationFW { get; set; }
+        public bool bIsWirelessFW { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpgradeFirmwareResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+}
+
+namespace com.honeywell.usp.message.operations.deviceupload
+{
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDataLog
+    {
+        public BasicQueryCondition QueryCondition { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDataLogResponse
+    {
+        public List<DataLogSummary> DataLogSummary { get; set; } = new List<DataLogSummary>();
+        public long LogTime { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UploadDeviceDataResponse
+    {
+        public List<DeviceLog> DeviceLog { get; set; } = new List<DeviceLog>();
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+    }
+
 }
 
 namespace com.honeywell.usp.message.operations.systemsettings
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class EmailSettingsRequest
     {
@@ -605,16 +842,6 @@ namespace com.honeywell.usp.message.operations.systemsettings
 
 namespace com.honeywell.usp.message.operations.user
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ActivateUser
     {

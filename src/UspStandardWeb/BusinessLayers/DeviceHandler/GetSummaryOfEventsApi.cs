@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using WebApplication.Utilities;
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.common.basic;
 using com.honeywell.usp.message.models.device.generic;
 using UspStandardWeb.UIModels.GetDeviceModel;
 using com.honeywell.usp.common.applicationlogger;

@@ -6,6 +6,7 @@ using Newtonsoft.Json.Linq;
 using com.honeywell.usp.message.operations.devicemanagement;
 using WebRole1.UIModels.GetDeviceModel;
 using WebApplication.Utilities;
+using WebRole1.Helpers;
 
 namespace WebRole1.BusinessLayers.DeviceHandler
 {
