@@ -1,5 +1,6 @@
 // Stand-in for the app service (see Program.cs): the HTTP listener and the dispatch of each
-// SendMessage envelope, by its MessageClass, to the handler registered for that message type.
+// SendMessage envelope, by its MessageClass, to the handler registered for that message type (and
+// of a plain JSON post to <url><message type>, as ApiPost.Post sends, to the same handler).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,6 +16,7 @@ namespace AppService
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, Func<byte[], string, object>> handlers = new Dictionary<string, Func<byte[], string, object>>();
+        private readonly Dictionary<string, Func<string, string, object>> jsonHandlers = new Dictionary<string, Func<string, string, object>>();
         private readonly object sync = new object();
 
         public AppServiceHost(string url, Store store)
@@ -25,6 +27,7 @@ namespace AppService
             RegisterSystemHandlers();
             RegisterDeviceHandlers();
             RegisterMaintenanceHandlers();
+            RegisterDeviceDataHandlers();
         }
 
         public Store Store { get; }
@@ -44,6 +47,7 @@ namespace AppService
                 }
                 return handler(request, accessToken);
             };
+            jsonHandlers[typeof(TRequest).Name] = (json, accessToken) => handler(JsonConvert.DeserializeObject<TRequest>(json), accessToken);
         }
 
         public void Start()
@@ -76,15 +80,28 @@ namespace AppService
 
         private void Answer(HttpListenerContext context)
         {
-            if (context.Request.HttpMethod != "POST" || !context.Request.Url.AbsolutePath.EndsWith("/SendMessage"))
-            {
-                Reply(context, 404, "text/plain", "not found");
-                return;
-            }
             string body;
             using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
             {
                 body = reader.ReadToEnd();
+            }
+            // ApiPost.Post sends the request as plain JSON to <url><message type>, and reads JSON back.
+            Func<string, string, object> jsonHandler;
+            if (context.Request.HttpMethod == "POST" && jsonHandlers.TryGetValue(context.Request.Url.Segments[context.Request.Url.Segments.Length - 1], out jsonHandler))
+            {
+                object reply;
+                lock (sync)
+                {
+                    MessageGuid = Guid.NewGuid().ToString();
+                    reply = jsonHandler(body, context.Request.Headers["AccessToken"]);
+                }
+                Reply(context, 200, "application/json", JsonConvert.SerializeObject(reply));
+                return;
+            }
+            if (context.Request.HttpMethod != "POST" || !context.Request.Url.AbsolutePath.EndsWith("/SendMessage"))
+            {
+                Reply(context, 404, "text/plain", "not found");
+                return;
             }
             USPMessage message = JsonConvert.DeserializeObject<USPMessage>(body);
             Func<byte[], string, object> handler;

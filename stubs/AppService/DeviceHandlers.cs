@@ -236,11 +236,24 @@ namespace AppService
                 {
                     return SetNetworkParams(details, token);
                 }
-                if (details == null || details.DeviceCommonInfo == null || Store.FindDevice(details.DeviceCommonInfo.SerialNumber) == null)
+                InventoryDevice device = details == null || details.DeviceCommonInfo == null ? null : Store.FindDevice(details.DeviceCommonInfo.SerialNumber);
+                if (device == null)
                 {
                     return new SendCommandToDeviceResponse { ErrorCode = Store.NotFound };
                 }
-                Store.QueueRequest(MessageGuid, typeof(SendCommandToDevice).Name, details.DeviceCommandType.ToString(), Store.FindDevice(details.DeviceCommonInfo.SerialNumber).DeviceCommonInfo, user);
+                // A new PCB serial number must be given and be no other device's; a test needs its sensors.
+                bool pcb = details.DeviceCommandType == DeviceCommandType.UPDATE_PCB_SERIAL_NUMBER;
+                if ((pcb && string.IsNullOrWhiteSpace(details.UpdatedPCBSerialNumber))
+                    || ((details.DeviceCommandType == DeviceCommandType.STARTBUMP || details.DeviceCommandType == DeviceCommandType.STARTCAL) && details.SensorDetails.Count == 0))
+                {
+                    return new SendCommandToDeviceResponse { ErrorCode = Store.InvalidInput };
+                }
+                if (pcb && Store.FindDevice(details.UpdatedPCBSerialNumber.Trim()) != null)
+                {
+                    return new SendCommandToDeviceResponse { ErrorCode = Store.Duplicate };
+                }
+                Store.QueueRequest(MessageGuid, typeof(SendCommandToDevice).Name, details.DeviceCommandType.ToString(), device.DeviceCommonInfo, user);
+                Store.Work[MessageGuid] = () => Store.RunCommand(details, device);
                 return new SendCommandToDeviceResponse();
             });
 

@@ -53,16 +53,29 @@ namespace AppService
             return request;
         }
 
-        /// <summary>A connected device runs its queued requests before the next read of them.</summary>
+        /// <summary>
+        /// A connected device runs its queued requests before the next read of them; a request for no
+        /// device (an export, a read from a folder) runs then too. A request's Work does what it says.
+        /// </summary>
         public void RunQueuedRequests()
         {
             foreach (RequestInfo request in Requests.Where(r => r.Status == Queued))
             {
-                InventoryDevice device = FindDevice(request.DeviceCommonInfo == null ? null : request.DeviceCommonInfo.SerialNumber);
-                if (device != null && device.ConnectivityStatus == ConnectedStatus)
+                string serialNumber = request.DeviceCommonInfo == null ? null : request.DeviceCommonInfo.SerialNumber;
+                InventoryDevice device = FindDevice(serialNumber);
+                if (string.IsNullOrEmpty(serialNumber) || (device != null && device.ConnectivityStatus == ConnectedStatus))
                 {
-                    request.Status = Completed;
-                    request.Result = request.CommandType + " done on " + device.DeviceCommonInfo.SerialNumber;
+                    Func<string> work;
+                    try
+                    {
+                        request.Result = Work.TryGetValue(request.MessageGUID, out work) ? work() : request.CommandType + " done on " + serialNumber;
+                        request.Status = Completed;
+                    }
+                    catch (Exception ex)
+                    {
+                        request.Result = ex.Message;
+                        request.Status = Failed;
+                    }
                 }
             }
         }

@@ -162,8 +162,6 @@ namespace com.honeywell.usp.message.models.device.generic
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceCommonInfo
     {
-        public string Add { get; set; }
-        public string Count { get; set; }
         public int DeviceCategory { get; set; }
         public string DeviceGateway { get; set; }
         public string DeviceIPAddress { get; set; }
@@ -433,7 +431,6 @@ namespace com.honeywell.usp.message.models.user
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class Worker
     {
-        public string Add { get; set; }
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public List<string> SerialNumber { get; set; } = new List<string>();
