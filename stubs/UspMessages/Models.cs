@@ -2,19 +2,20 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.models.common
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BasicQueryCondition
     {
@@ -61,16 +62,6 @@ namespace com.honeywell.usp.message.models.common
 
 namespace com.honeywell.usp.message.models.database
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DisplayColumn
     {
@@ -129,16 +120,6 @@ namespace com.honeywell.usp.message.models.database
 
 namespace com.honeywell.usp.message.models.device.generic
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetail
     {
@@ -237,16 +218,6 @@ namespace com.honeywell.usp.message.models.device.generic
 
 namespace com.honeywell.usp.message.models.errorcode
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     public enum ErrorCodeTable
     {
         ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
@@ -256,16 +227,6 @@ namespace com.honeywell.usp.message.models.errorcode
 
 namespace com.honeywell.usp.message.models.systemsettings
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ActivateDeviceLicenseInRTM
     {
@@ -312,16 +273,6 @@ namespace com.honeywell.usp.message.models.systemsettings
 
 namespace com.honeywell.usp.message.models.user
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SecurityQuestion
     {
