@@ -25,6 +25,7 @@ namespace AppService
             RegisterSystemHandlers();
             RegisterDeviceHandlers();
             RegisterMaintenanceHandlers();
+            RegisterConfigurationHandlers();
         }
 
         public Store Store { get; }

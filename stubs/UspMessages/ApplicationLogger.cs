@@ -10,7 +10,7 @@ namespace com.honeywell.usp.common.applicationlogger
     public enum LogLevel
     {
         All, Verbose, Debug, DEBUG, INFORMATION, SUCCESS, WARN, Error, ERROR, ErrorLog, Exception, EXCEPTION,
-        Critical, CRITICAL, Fatal, FATAL, HighestLevelError
+        Critical, CRITICAL, Fatal, FATAL, HighestLevelError, ERROR_INT
     }
 
     public class ApplicationLogger

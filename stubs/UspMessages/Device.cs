@@ -2,19 +2,20 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.device.operations
 {
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DataMigrationResponse
     {

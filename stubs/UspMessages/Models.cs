@@ -2,19 +2,20 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.models.common
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BasicQueryCondition
     {
@@ -61,16 +62,13 @@ namespace com.honeywell.usp.message.models.common
 
 namespace com.honeywell.usp.message.models.database
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceHierarchy
+    {
+        public List<DeviceCommonInfo> Devices { get; set; } = new List<DeviceCommonInfo>();
+        public DeviceCommonInfo DockCommonInfo { get; set; }
+    }
+
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DisplayColumn
     {
@@ -125,20 +123,33 @@ namespace com.honeywell.usp.message.models.database
         public string ProductName { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UserDefinedDeviceTemplate
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public string ProductName { get; set; }
+        public string Remarks { get; set; }
+        public string SupportedSensorName { get; set; }
+        public int TemplateId { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UserDefinedDeviceTemplateOrderBy
+    {
+        public bool IsAsc { get; set; }
+        public UserDefinedDeviceTemplateOrderByOption OrderByOption { get; set; }
+    }
+
+    public enum UserDefinedDeviceTemplateOrderByOption
+    {
+        ProductName, Remarks, SupportedSensorName, TemplateId, UserName
+    }
+
 }
 
 namespace com.honeywell.usp.message.models.device.generic
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BumpCalSensorDetail
     {
@@ -175,12 +186,36 @@ namespace com.honeywell.usp.message.models.device.generic
         public int DeviceIPModeType { get; set; }
         public string DeviceMacAddress { get; set; }
         public string DeviceSubnetMask { get; set; }
+        public string DeviceType { get; set; }
         public FirmwareVersion FirmwareVersion { get; set; }
         public string ModelName { get; set; }
         public long ProductId { get; set; }
         public string ProductName { get; set; }
         public int ProductType { get; set; }
         public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceConfigInfo
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public List<SimpleField> DeviceProperties { get; set; } = new List<SimpleField>();
+        public List<SensorConfigInfo> SensorConfigArray { get; set; } = new List<SensorConfigInfo>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DockModules
+    {
+        public int Module { get; set; }
+        public string ProductName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DockStationConfigInfo
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public List<GeneralDockStationConfiguration> DeviceConfiguration { get; set; } = new List<GeneralDockStationConfiguration>();
+        public List<DockModules> Modules { get; set; } = new List<DockModules>();
     }
 
     public enum EventType
@@ -219,8 +254,33 @@ namespace com.honeywell.usp.message.models.device.generic
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GeneralDockStationConfiguration
+    {
+        public DeviceConfigInfo DeviceProperties { get; set; }
+        public List<SimpleField> DockStationProperties { get; set; } = new List<SimpleField>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class NReco
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SensorCommonInfo
+    {
+        public int DecimalPoint { get; set; }
+        public int SensorId { get; set; }
+        public string SensorName { get; set; }
+        public string SerialNumber { get; set; }
+        public int UnitId { get; set; }
+        public string UnitName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SensorConfigInfo
+    {
+        public SensorCommonInfo SensorCommonInfo { get; set; }
+        public List<SimpleField> SensorProperties { get; set; } = new List<SimpleField>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -237,16 +297,6 @@ namespace com.honeywell.usp.message.models.device.generic
 
 namespace com.honeywell.usp.message.models.errorcode
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     public enum ErrorCodeTable
     {
         ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
@@ -256,16 +306,6 @@ namespace com.honeywell.usp.message.models.errorcode
 
 namespace com.honeywell.usp.message.models.systemsettings
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ActivateDeviceLicenseInRTM
     {
@@ -312,16 +352,6 @@ namespace com.honeywell.usp.message.models.systemsettings
 
 namespace com.honeywell.usp.message.models.user
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SecurityQuestion
     {

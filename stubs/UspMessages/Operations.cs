@@ -2,19 +2,40 @@
 using System;
 using System.Collections.Generic;
 using ProtoBuf;
+using com.honeywell.usp.message.device.operations;
+using com.honeywell.usp.message.models.common;
+using com.honeywell.usp.message.models.database;
+using com.honeywell.usp.message.models.device.generic;
+using com.honeywell.usp.message.models.errorcode;
+using com.honeywell.usp.message.models.systemsettings;
+using com.honeywell.usp.message.models.user;
+using com.honeywell.usp.message.operations.database;
+using com.honeywell.usp.message.operations.devicemanagement;
+using com.honeywell.usp.message.operations.systemsettings;
+using com.honeywell.usp.message.operations.user;
 
 namespace com.honeywell.usp.message.operations.database
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddUserDefinedDeviceTemplate
+    {
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
+    }
+
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class AssignDeviceToUser
     {
@@ -26,6 +47,35 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BatchDataDownloadResponse
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CustomFields
+    {
+        public int CustomFieldId { get; set; }
+        public string FieldName { get; set; }
+        public string FieldValue { get; set; }
+        public bool IsActive { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteUserDefinedDeviceTemplate
+    {
+        public int TemplateId { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -41,6 +91,20 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceBatchOperationResponse
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceCustomFields
+    {
+        public List<CustomFields> CustomFields { get; set; } = new List<CustomFields>();
+        public string DeviceSerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceLocationFields
+    {
+        public string DeviceSerialNumber { get; set; }
+        public List<LocationFields> LocationFields { get; set; } = new List<LocationFields>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -177,6 +241,45 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomFields
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomFieldsResponse
+    {
+        public List<CustomFields> CustomFields { get; set; } = new List<CustomFields>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceCustomFields
+    {
+        public DeviceCustomFields DeviceCustomFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceHierarchy
+    {
+        public int ProductType { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceHierarchyResponse
+    {
+        public List<DeviceHierarchy> DeviceHierarchy { get; set; } = new List<DeviceHierarchy>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceLocationFields
+    {
+        public DeviceLocationFields DeviceLocationFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDeviceNames
     {
     }
@@ -247,6 +350,17 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocationFields
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocationFieldsResponse
+    {
+        public List<LocationFields> LocationFields { get; set; } = new List<LocationFields>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetNonregisteredDevices
     {
     }
@@ -259,6 +373,35 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetProxyServer
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplate
+    {
+        public int TemplateId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateList
+    {
+        public UserDefinedDeviceTemplateOrderBy OrderBy { get; set; }
+        public List<string> ProductName { get; set; } = new List<string>();
+        public BasicQueryCondition QueryCondition { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateListResponse
+    {
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+        public List<UserDefinedDeviceTemplate> UserDefinedDeviceTemplate { get; set; } = new List<UserDefinedDeviceTemplate>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateResponse
+    {
+        public int ErrorCode { get; set; }
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -289,8 +432,24 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class IdoxPasscodeDetails
+    {
+        public int DeviceStatus { get; set; }
+        public string Passcode { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class IsUserDefinedDeviceTemplateExisted
+    {
+        public int ProductId { get; set; }
+        public List<int> SensorId { get; set; } = new List<int>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class LocationFields
     {
+        public bool IsActive { get; set; }
         public int LocationFieldId { get; set; }
         public string LocationName { get; set; }
     }
@@ -351,20 +510,44 @@ namespace com.honeywell.usp.message.operations.database
         public int ErrorCode { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateDeviceCustomFields
+    {
+        public DeviceCustomFields DeviceCustomFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateDeviceLocationFields
+    {
+        public DeviceLocationFields DeviceLocationFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateUserDefinedDeviceTemplate
+    {
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
+    }
+
 }
 
 namespace com.honeywell.usp.message.operations.devicemanagement
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.systemsettings;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class BatchDownloadData
     {
@@ -392,6 +575,78 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CopyDockConfigurationToFile
+    {
+        public string configFilePath { get; set; }
+        public string tempFileLocation { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExecuteEzConfig
+    {
+        public string ConfigFilePath { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfiguration
+    {
+        public int DeviceCategory { get; set; }
+        public string DeviceSerialNumber { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFile
+    {
+        public string ConfigFileFullPath { get; set; }
+        public int DeviceCategory { get; set; }
+        public string DeviceType { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+        public string TempFilePath { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFilePath
+    {
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFilePathResponse
+    {
+        public string ConfigFilePath { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFileResponse
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationResponse
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceDefaultConfiguration
+    {
+        public string DeviceSerialNumber { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetRequestList
     {
     }
@@ -412,6 +667,21 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetRequestProcessedResultResponse
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReadEzConfig
+    {
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReadEzConfigResponse
+    {
+        public string ConfigFilePath { get; set; }
+        public string Configuration { get; set; }
+        public int ErrorCode { get; set; }
+        public string SerialNumber { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -439,20 +709,44 @@ namespace com.honeywell.usp.message.operations.devicemanagement
         public int ErrorCode { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfiguration
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public string Operation { get; set; }
+        public string ProductName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationToFile
+    {
+        public string ConfigFileFullPath { get; set; }
+        public int DeviceCategory { get; set; }
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public string DeviceType { get; set; }
+        public DeviceCommonInfo DockDeviceCommonInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public string ProductName { get; set; }
+        public bool isSaveToDock { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationToFileResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
 }
 
 namespace com.honeywell.usp.message.operations.systemsettings
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.user;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class EmailSettingsRequest
     {
@@ -605,16 +899,6 @@ namespace com.honeywell.usp.message.operations.systemsettings
 
 namespace com.honeywell.usp.message.operations.user
 {
-    using com.honeywell.usp.message.device.operations;
-    using com.honeywell.usp.message.models.common;
-    using com.honeywell.usp.message.models.database;
-    using com.honeywell.usp.message.models.device.generic;
-    using com.honeywell.usp.message.models.errorcode;
-    using com.honeywell.usp.message.models.systemsettings;
-    using com.honeywell.usp.message.models.user;
-    using com.honeywell.usp.message.operations.database;
-    using com.honeywell.usp.message.operations.devicemanagement;
-    using com.honeywell.usp.message.operations.systemsettings;
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class ActivateUser
     {

@@ -9,7 +9,6 @@ using Newtonsoft.Json;
 
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.common.basic;
 using com.honeywell.usp.message.models.device.generic;
 
 using UspStandardWeb.UIModels.GetDeviceModel;

@@ -10,7 +10,6 @@ using System.Web;
 using com.honeywell.usp.message.operations.database;
 using com.honeywell.usp.message.operations.devicemanagement;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.common.basic;
 using com.honeywell.usp.message.models.database;
 using com.honeywell.usp.message.models.device.generic;
 using com.honeywell.usp.message.models.device;

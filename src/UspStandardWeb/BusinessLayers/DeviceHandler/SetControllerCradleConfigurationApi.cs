@@ -4,7 +4,6 @@ using System.Web;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using com.honeywell.usp.common.applicationlogger;
-using com.honeywell.usp.common.utilities.encoders;
 using com.honeywell.usp.message;
 using com.honeywell.usp.message.operations.devicemanagement;
 using com.honeywell.usp.message.models.device.generic;
@@ -12,8 +11,6 @@ using com.honeywell.usp.message.models.common;
 using log4net;
 using System.Collections.Generic;
 using System.Reflection;
-using com.honeywell.usp.message.operations.emailmanagement;
-using com.honeywell.usp.message.operations.emailnotificationmanagement;
 using WebApplication.Utilities;
 
 namespace UspStandardWeb.BusinessLayers.DeviceHandler

@@ -79,7 +79,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 _setIntelliDocxClip = SetIntelliDocxClip;
                 if (DockDeviceCommonInfo != null)
                 {
-                    _dockDeviceCommonInfo = DockDeviceCommonInfo;
+                    this._dockDeviceCommonInfo = DockDeviceCommonInfo;
                 }
 
                 // Without the flag no template is loaded, and device fields and sensors come from

@@ -406,11 +406,11 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         }
                                         if (Convert.ToString(CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"][jDCount]["FieldId"]) != null)
                                         {
-                                            firstDeviceSensorProperty.FieldId = int.Parse(Convert.ToString(CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"]["DeviceProperties"][jDCount]["FieldId"]));
+                                            firstDeviceSensorProperty.FieldId = int.Parse(Convert.ToString(CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"][jDCount]["FieldId"]));
                                         }
-                                        if (CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"]["DeviceProperties"][jDCount]["SensorProperties"][kDCount]["FieldName"] != null)
+                                        if (CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"][jDCount]["FieldName"] != null)
                                         {
-                                            firstDeviceSensorProperty.FieldName = Convert.ToString(CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"]["DeviceProperties"][jDCount]["SensorProperties"][kDCount]["FieldName"]);
+                                            firstDeviceSensorProperty.FieldName = Convert.ToString(CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"][jDCount]["FieldName"]);
                                         }
                                         if (CurrentDeviceData["DockStationConfigInfo"]["DeviceConfiguration"][iCount]["DeviceProperties"]["DeviceProperties"][jDCount]["RepeatedId"] != null)
                                         {

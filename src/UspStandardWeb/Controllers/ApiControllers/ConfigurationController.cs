@@ -7,7 +7,6 @@ using System;
 using System.IO;
 using System.Web;
 using System.Web.Mvc;
-using UspStandardWeb.BusinessLayers.CsvBusinessLayer;
 using UspStandardWeb.BusinessLayers.DeviceHandler;
 using UspStandardWeb.Models;
 using UspStandardWeb.USPConstants;

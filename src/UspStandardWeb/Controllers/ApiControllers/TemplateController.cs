@@ -10,13 +10,8 @@ using System.Web;
 using System.Web.Mvc;
 using UspStandardWeb.BusinessLayers;
 using UspStandardWeb.BusinessLayers.DataHandler;
-using UspStandardWeb.BusinessLayers.DashboardHandler;
-using UspStandardWeb.Headers;
-using global::UspLibrary.UspClientAdapter;
-using global::UspLibrary.ApplicationUtilities;
 using com.honeywell.usp.common.applicationlogger;
 using UspStandardWeb.Models;
-using UspStandardWeb.Enums;
 using UspStandardWeb.BusinessLayers.DeviceHandler;
 
 namespace UspStandardWeb.Controllers.ApiControllers

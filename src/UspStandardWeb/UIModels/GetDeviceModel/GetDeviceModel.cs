@@ -32,6 +32,13 @@ namespace UspStandardWeb.UIModels.GetDeviceModel
     }
 
     /// <summary>
+    /// GetDeviceConfigurationHistoryApi takes it and reads none of it.
+    /// </summary>
+    public class GetDeviceConfigurationHistoryModel
+    {
+    }
+
+    /// <summary>
     /// This class has no [DataContract], so DataContractSerializer and Json.NET treat it as a plain
     /// type: every public property is serialized and the [DataMember] marks change nothing. The
     /// same holds for the other request classes below.
