@@ -28,6 +28,7 @@ namespace AppService
             RegisterDeviceHandlers();
             RegisterMaintenanceHandlers();
             RegisterDeviceDataHandlers();
+            RegisterConfigurationHandlers();
         }
 
         public Store Store { get; }

@@ -516,7 +516,7 @@ namespace AppService
             Store.Work[id] = () =>
             {
                 string serial = device.DeviceCommonInfo.SerialNumber;
-                string path = Store.WriteRows(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Store.DownloadFolder ?? "downloads", serial + "_" + id + ".csv"), Store.LogRows(kind, serial, 0, long.MaxValue));
+                string path = Store.WriteRows(Store.DownloadPath(serial + "_" + id + ".csv"), Store.LogRows(kind, serial, 0, long.MaxValue));
                 Store.RequestFiles[id] = path;
                 return kind + "_DOWNLOAD done on " + serial + ": " + path;
             };

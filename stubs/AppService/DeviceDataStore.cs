@@ -26,7 +26,6 @@ namespace AppService
         public const int RequestCancelled = 123;
         /// <summary>A request that has already run cannot be cancelled.</summary>
         public const int RequestFinished = 124;
-        public const int RequestFailed = 125;
         public const string Cancelled = "Cancelled";
         public const string Failed = "Failed";
         public const int Calibration = 1;
@@ -40,7 +39,7 @@ namespace AppService
         /// <summary>Devices' web app passwords, by serial number.</summary>
         public Dictionary<string, string> DevicePasswords { get; set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         public List<FirmwareRelease> Firmware { get; set; } = new List<FirmwareRelease>();
-        /// <summary>Where downloads from devices are written (relative to the program's folder).</summary>
+        /// <summary>Where downloads from devices are written.</summary>
         public string DownloadFolder { get; set; }
         /// <summary>How many records the database holds.</summary>
         public long DatabaseCapacity { get; set; }
@@ -241,11 +240,16 @@ namespace AppService
             return path;
         }
 
+        /// <summary>A file in the download folder (a relative folder is in the working folder).</summary>
+        public string DownloadPath(string name)
+        {
+            return Path.GetFullPath(Path.Combine(DownloadFolder ?? "downloads", name));
+        }
+
         /// <summary>Downloads a device's datalog into the download folder: marks the download and answers the file.</summary>
         public string DownloadDatalog(InventoryDevice device, string requestId)
         {
-            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, DownloadFolder ?? "downloads");
-            string path = WriteRows(Path.Combine(folder, device.DeviceCommonInfo.SerialNumber + "_" + requestId + ".csv"),
+            string path = WriteRows(DownloadPath(device.DeviceCommonInfo.SerialNumber + "_" + requestId + ".csv"),
                 LogRows("DATALOG", device.DeviceCommonInfo.SerialNumber, 0, long.MaxValue));
             device.LastDownload = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             RequestFiles[requestId] = path;

@@ -67,6 +67,13 @@ namespace com.honeywell.usp.message.models.common
 namespace com.honeywell.usp.message.models.database
 {
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceHierarchy
+    {
+        public List<DeviceCommonInfo> Devices { get; set; } = new List<DeviceCommonInfo>();
+        public DeviceCommonInfo DockCommonInfo { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DisplayColumn
     {
         public string ColumnName { get; set; }
@@ -120,6 +127,29 @@ namespace com.honeywell.usp.message.models.database
         public string ProductName { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UserDefinedDeviceTemplate
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public string ProductName { get; set; }
+        public string Remarks { get; set; }
+        public string SupportedSensorName { get; set; }
+        public int TemplateId { get; set; }
+        public string UserName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UserDefinedDeviceTemplateOrderBy
+    {
+        public bool IsAsc { get; set; }
+        public UserDefinedDeviceTemplateOrderByOption OrderByOption { get; set; }
+    }
+
+    public enum UserDefinedDeviceTemplateOrderByOption
+    {
+        ProductName, Remarks, SupportedSensorName, TemplateId, UserName
+    }
+
 }
 
 namespace com.honeywell.usp.message.models.device.generic
@@ -168,12 +198,21 @@ namespace com.honeywell.usp.message.models.device.generic
         public int DeviceIPModeType { get; set; }
         public string DeviceMacAddress { get; set; }
         public string DeviceSubnetMask { get; set; }
+        public string DeviceType { get; set; }
         public FirmwareVersion FirmwareVersion { get; set; }
         public string ModelName { get; set; }
         public long ProductId { get; set; }
         public string ProductName { get; set; }
         public int ProductType { get; set; }
         public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceConfigInfo
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public List<SimpleField> DeviceProperties { get; set; } = new List<SimpleField>();
+        public List<SensorConfigInfo> SensorConfigArray { get; set; } = new List<SensorConfigInfo>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -238,6 +277,21 @@ namespace com.honeywell.usp.message.models.device.generic
         Base = 0, CalibrationHistory = 1
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DockModules
+    {
+        public int Module { get; set; }
+        public string ProductName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DockStationConfigInfo
+    {
+        public DeviceCommonInfo DeviceCommonInfo { get; set; }
+        public List<GeneralDockStationConfiguration> DeviceConfiguration { get; set; } = new List<GeneralDockStationConfiguration>();
+        public List<DockModules> Modules { get; set; } = new List<DockModules>();
+    }
+
     public enum EventType
     {
         CUSTOM_OVERRANGE, EXTRA_HIGH_ALARM, EXTRA_LOW_ALARM, HIGH_ALARM, LOW_ALARM, MAN_DOWN_ALARM, MULTI_ALARM, NO_ALARM, PEAK_EXPOSURE, R1_OVERLIMIT_OVERRRANGE, SENSOR_ALARM, SENSOR_NEGATIVE_ALARM, STEL_ALARM, STEL_HIGH_ALARM, STEL_LOW_ALARM, TWA_ALARM, ZERO
@@ -290,6 +344,13 @@ namespace com.honeywell.usp.message.models.device.generic
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GeneralDockStationConfiguration
+    {
+        public DeviceConfigInfo DeviceProperties { get; set; }
+        public List<SimpleField> DockStationProperties { get; set; } = new List<SimpleField>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class NReco
     {
     }
@@ -297,8 +358,19 @@ namespace com.honeywell.usp.message.models.device.generic
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SensorCommonInfo
     {
+        public int DecimalPoint { get; set; }
+        public int SensorId { get; set; }
         public string SensorName { get; set; }
+        public string SerialNumber { get; set; }
+        public int UnitId { get; set; }
         public string UnitName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SensorConfigInfo
+    {
+        public SensorCommonInfo SensorCommonInfo { get; set; }
+        public List<SimpleField> SensorProperties { get; set; } = new List<SimpleField>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]

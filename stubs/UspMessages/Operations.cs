@@ -18,6 +18,26 @@ using com.honeywell.usp.message.operations.user;
 namespace com.honeywell.usp.message.operations.database
 {
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class AddUserDefinedDeviceTemplate
+    {
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class AssignDeviceToUser
     {
         public bool Assign { get; set; }
@@ -33,6 +53,35 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CustomFields
+    {
+        public int CustomFieldId { get; set; }
+        public string FieldName { get; set; }
+        public string FieldValue { get; set; }
+        public bool IsActive { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteUserDefinedDeviceTemplate
+    {
+        public int TemplateId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceBatchOperationRequest
     {
         public List<DeviceSerialNumberInfo> DeviceSerialNumberInfo { get; set; } = new List<DeviceSerialNumberInfo>();
@@ -45,6 +94,20 @@ namespace com.honeywell.usp.message.operations.database
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DeviceBatchOperationResponse
     {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceCustomFields
+    {
+        public List<CustomFields> CustomFields { get; set; } = new List<CustomFields>();
+        public string DeviceSerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeviceLocationFields
+    {
+        public string DeviceSerialNumber { get; set; }
+        public List<LocationFields> LocationFields { get; set; } = new List<LocationFields>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -200,6 +263,17 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomFields
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomFieldsResponse
+    {
+        public List<CustomFields> CustomFields { get; set; } = new List<CustomFields>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDatabaseUsedStatus
     {
     }
@@ -211,6 +285,13 @@ namespace com.honeywell.usp.message.operations.database
         public int ErrorCode { get; set; }
         public int UsedPercentage { get; set; }
         public long UsedRecords { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceCustomFields
+    {
+        public DeviceCustomFields DeviceCustomFieldsList { get; set; }
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -243,6 +324,27 @@ namespace com.honeywell.usp.message.operations.database
         public List<DeviceEvent> DeviceEvent { get; set; } = new List<DeviceEvent>();
         public int ErrorCode { get; set; }
         public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceHierarchy
+    {
+        public int ProductType { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceHierarchyResponse
+    {
+        public List<DeviceHierarchy> DeviceHierarchy { get; set; } = new List<DeviceHierarchy>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceLocationFields
+    {
+        public DeviceLocationFields DeviceLocationFieldsList { get; set; }
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -333,6 +435,17 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocationFields
+    {
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetLocationFieldsResponse
+    {
+        public List<LocationFields> LocationFields { get; set; } = new List<LocationFields>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetNonregisteredDevices
     {
     }
@@ -408,6 +521,35 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplate
+    {
+        public int TemplateId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateList
+    {
+        public UserDefinedDeviceTemplateOrderBy OrderBy { get; set; }
+        public List<string> ProductName { get; set; } = new List<string>();
+        public BasicQueryCondition QueryCondition { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateListResponse
+    {
+        public int ErrorCode { get; set; }
+        public int TotalCount { get; set; }
+        public List<UserDefinedDeviceTemplate> UserDefinedDeviceTemplate { get; set; } = new List<UserDefinedDeviceTemplate>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetUserDefinedDeviceTemplateResponse
+    {
+        public int ErrorCode { get; set; }
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetUserDisplayColumn
     {
         public string PageName { get; set; }
@@ -452,6 +594,14 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class IdoxPasscodeDetails
+    {
+        public int DeviceStatus { get; set; }
+        public string Passcode { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class InitBulkDatalogExport
     {
         public string FolderLocation { get; set; }
@@ -459,8 +609,16 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class IsUserDefinedDeviceTemplateExisted
+    {
+        public int ProductId { get; set; }
+        public List<int> SensorId { get; set; } = new List<int>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class LocationFields
     {
+        public bool IsActive { get; set; }
         public int LocationFieldId { get; set; }
         public string LocationName { get; set; }
     }
@@ -521,6 +679,40 @@ namespace com.honeywell.usp.message.operations.database
         public int ErrorCode { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateCustomFields
+    {
+        public CustomFields CustomFields { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateDeviceCustomFields
+    {
+        public DeviceCustomFields DeviceCustomFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateDeviceLocationFields
+    {
+        public DeviceLocationFields DeviceLocationFieldsList { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateLocationFields
+    {
+        public int ErrorCode { get; set; }
+        public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateUserDefinedDeviceTemplate
+    {
+        public UserDefinedDeviceTemplate UserDefinedDeviceTemplate { get; set; }
+    }
+
 }
 
 namespace com.honeywell.usp.message.operations.devicemanagement
@@ -554,6 +746,13 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CopyDockConfigurationToFile
+    {
+        public string configFilePath { get; set; }
+        public string tempFileLocation { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DownloadDeviceDatalogResponse
     {
         public int ErrorCode { get; set; }
@@ -576,6 +775,71 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     public partial class DownloadDeviceTestResultResponse
     {
         public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExecuteEzConfig
+    {
+        public string ConfigFilePath { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfiguration
+    {
+        public int DeviceCategory { get; set; }
+        public string DeviceSerialNumber { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFile
+    {
+        public string ConfigFileFullPath { get; set; }
+        public int DeviceCategory { get; set; }
+        public string DeviceType { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+        public string TempFilePath { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFilePath
+    {
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFilePathResponse
+    {
+        public string ConfigFilePath { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationFromFileResponse
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceConfigurationResponse
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetDeviceDefaultConfiguration
+    {
+        public string DeviceSerialNumber { get; set; }
+        public string ProductName { get; set; }
+        public int ProductType { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -622,6 +886,21 @@ namespace com.honeywell.usp.message.operations.devicemanagement
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReadEzConfig
+    {
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReadEzConfigResponse
+    {
+        public string ConfigFilePath { get; set; }
+        public string Configuration { get; set; }
+        public int ErrorCode { get; set; }
+        public string SerialNumber { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class RequestInfo
     {
         public string CommandType { get; set; }
@@ -642,6 +921,40 @@ namespace com.honeywell.usp.message.operations.devicemanagement
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SendCommandToDeviceResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfiguration
+    {
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public string Operation { get; set; }
+        public string ProductName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationResponse
+    {
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationToFile
+    {
+        public string ConfigFileFullPath { get; set; }
+        public int DeviceCategory { get; set; }
+        public DeviceConfigInfo DeviceConfigInfo { get; set; }
+        public string DeviceType { get; set; }
+        public DeviceCommonInfo DockDeviceCommonInfo { get; set; }
+        public DockStationConfigInfo DockStationConfigInfo { get; set; }
+        public string ProductName { get; set; }
+        public bool isSaveToDock { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SetDeviceConfigurationToFileResponse
     {
         public int ErrorCode { get; set; }
     }
