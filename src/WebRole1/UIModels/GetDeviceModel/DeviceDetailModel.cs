@@ -2,7 +2,6 @@ using System.Runtime.Serialization;
 using System.Web;
 using com.honeywell.usp.message.models.user;
 using com.honeywell.usp.message.models.common;
-using com.honeywell.usp.message.models.hw;
 
 
 namespace WebRole1.UIModels.GetDeviceModel
