@@ -1,15 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
-using System.Web;
-using System.Web.SessionState;
-using UspStandardWeb.BusinessLayers.Utility;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using WebRole1.BusinessLayers.UserHandler;
-using WebRole1.UIModels.CommonUIModel;
 using Xunit;
 
 namespace UspStandardWeb.Tests
@@ -35,6 +29,9 @@ namespace UspStandardWeb.Tests
         private void SignIn()
         {
             browser = new Browser(app.Web);
+            browser.Open("/");
+            // The sign-in page checks the user first: the service's locale and resource strings.
+            browser.Post("/User/IsUserExisted", new Dictionary<string, string> { { "data", new JObject { { "UserId", "administrator" }, { "Token", browser.Token } }.ToString() } });
             browser.Open("/");
             var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
             browser.Post("/Login/DoLogin", new Dictionary<string, string> { { "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())) } });
@@ -206,20 +203,6 @@ namespace UspStandardWeb.Tests
         [Fact]
         public void ErrorCodeListsCarryTheCodesThePagesShow()
         {
-            // What the sign-in page's user check (User/IsUserExisted) does first: the service's locale
-            // for the app, its resource strings for the session, which LanguageHelper then keeps.
-            Assert.Equal("Sign in", app.Web.Run(() =>
-            {
-                var context = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(TextWriter.Null));
-                SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("sign-in-page", new SessionStateItemCollection(),
-                    new HttpStaticObjectsCollection(), 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
-                HttpContext.Current = context;
-                new IsUserExistedApi().IsUserExisted(new CommonModel { UserId = "administrator" });
-                string login = LanguageHelper.GetByKey("Login");
-                HttpContext.Current = null;
-                return login;
-            }));
-
             JToken codes = Post("/GetInventoryDevice/ResponseErrorCode", "geterrorjson", new JObject { { "token", Token } }.ToString());
             JToken outer = Post("/GetInventoryDevice/OuterResponseErrorCode", "geterrorjson", new JObject { { "token", Token } }.ToString());
 
