@@ -107,7 +107,7 @@ namespace Owin
             HttpRequest request = application.Context.Request;
             if (!SignalRMapped
                 || !string.Equals(request.HttpMethod, "POST", StringComparison.OrdinalIgnoreCase)
-                || !string.Equals(request.AppRelativeCurrentExecutionFilePath, SendPath, StringComparison.OrdinalIgnoreCase))
+                || !string.Equals(VirtualPathUtility.ToAppRelative(request.Path), SendPath, StringComparison.OrdinalIgnoreCase))
                 return;
 
             // Unvalidated: the JSON arguments may hold '<' and would trip request validation.

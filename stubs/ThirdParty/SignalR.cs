@@ -140,7 +140,11 @@ namespace Microsoft.AspNet.SignalR.Hubs
         private static Type FindHub(string name)
         {
             if (string.IsNullOrEmpty(name)) return null;
-            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            // Only assemblies that reference this one can hold hubs; types of others may not load
+            // (System.Web.Helpers' chart types need System.Web.DataVisualization, which Mono lacks).
+            string hubAssembly = typeof(Hub).Assembly.GetName().Name;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies()
+                .Where(a => a == typeof(Hub).Assembly || a.GetReferencedAssemblies().Any(r => r.Name == hubAssembly)))
             {
                 Type[] types;
                 try { types = assembly.GetTypes(); }

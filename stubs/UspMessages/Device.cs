@@ -24,6 +24,11 @@ namespace com.honeywell.usp.message.device.operations
         public string RequestId { get; set; }
     }
 
+    public enum ErrorCodeTable
+    {
+        INVALID_SESSION = 105
+    }
+
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetDeviceMigrationStatus
     {

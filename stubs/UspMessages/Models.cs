@@ -28,6 +28,19 @@ namespace com.honeywell.usp.message.models.common
         public long StopTime { get; set; }
     }
 
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CertificateTemplate
+    {
+        public int Id { get; set; }
+        public bool IsDefault { get; set; }
+        public bool IsHeaderLogoFullWidth { get; set; }
+        public string Logo { get; set; }
+        public string Name { get; set; }
+        public int Orientation { get; set; }
+        public List<int> Sections { get; set; } = new List<int>();
+        public int TestType { get; set; }
+    }
+
     public enum CommonProductType
     {
         NETSILVER, PRS
@@ -45,9 +58,24 @@ namespace com.honeywell.usp.message.models.common
         DHCP, STATIC
     }
 
-    public enum ErrorCodeTable
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DockSummary
     {
-        INVALID_SESSION = 105
+        public int Failed { get; set; }
+        public string SerialNumber { get; set; }
+        public int Succeeded { get; set; }
+        public int Total { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class LastScheduleSummary
+    {
+        public List<DockSummary> Docks { get; set; } = new List<DockSummary>();
+        public int Failed { get; set; }
+        public int ScheduleId { get; set; }
+        public long ScheduleOccurred { get; set; }
+        public int Succeeded { get; set; }
+        public int Total { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -60,6 +88,15 @@ namespace com.honeywell.usp.message.models.common
     public enum ProductType
     {
         BIO, BW, IDockDevice, RAE, TelnetDevice, ToughbookDevice, Ultra, UnKnown
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReportScheduleDetails
+    {
+        public string ReportName { get; set; }
+        public int ReportTemplateId { get; set; }
+        public string ReportType { get; set; }
+        public int ScheduleType { get; set; }
     }
 
 }
@@ -421,7 +458,7 @@ namespace com.honeywell.usp.message.models.errorcode
 {
     public enum ErrorCodeTable
     {
-        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, EmptyRequest = 10000, Failure = 10002, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, InvalidParameter = 10001, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102
+        ACCOUNT_INACTIVE = 108, ACCOUNT_LOCKED = 107, DUPLICATE = 103, EmptyRequest = 10000, Failure = 10002, INVALID_INPUT = 400, INVALID_INPUTDATA = 106, INVALID_SESSION = 105, InvalidParameter = 10001, NOT_FOUND = 104, PASSWORD_MISMATCH = 109, SUCCESS = 0, UNAUTHORISED_OPERATION = 111, UNKNOWN_USER = 101, WRONG_ANSWERS = 110, WRONG_PASSWORD = 102, errorLogin = 10003, errorTechnical = 10004
     }
 
 }

@@ -53,12 +53,39 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CreateReportDisplaySetting
+    {
+        public CustomReportTemplate CustomReportTemplate { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class CustomFields
     {
         public int CustomFieldId { get; set; }
         public string FieldName { get; set; }
         public string FieldValue { get; set; }
         public bool IsActive { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class CustomReportTemplate
+    {
+        public long EndDate { get; set; }
+        public int ErrorCode { get; set; }
+        public List<string> Fields { get; set; } = new List<string>();
+        public ReportDisplaySetting ReportDisplaySetting { get; set; }
+        public int ReportId { get; set; }
+        public string ReportName { get; set; }
+        public string ReportType { get; set; }
+        public List<string> SerialNumbers { get; set; } = new List<string>();
+        public long StartDate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteCertificateTemplateRequest
+    {
+        public int Id { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -73,6 +100,12 @@ namespace com.honeywell.usp.message.operations.database
     {
         public int ErrorCode { get; set; }
         public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DeleteSchedules
+    {
+        public List<int> ScheduleIds { get; set; } = new List<int>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -145,9 +178,38 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDataReportRequest
+    {
+        public long EndTime { get; set; }
+        public long StartTime { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class DownloadDataReportResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<LastScheduleSummary> ScheduleSummary { get; set; } = new List<LastScheduleSummary>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class DownloadDataResponse
     {
         public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExportBumpCalRequest
+    {
+        public string Content { get; set; }
+        public string DeviceSerialNumber { get; set; }
+        public string FolderLocation { get; set; }
+        public int TemplateId { get; set; }
+        public int testType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ExportDeviceInfo
+    {
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -187,6 +249,41 @@ namespace com.honeywell.usp.message.operations.database
         public string SaveFileIdox { get; set; }
         public string SaveReportSchedule { get; set; }
         public string UpdateFirmware { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GenerateCsvReport
+    {
+        public string Data { get; set; }
+        public string ExportFileType { get; set; }
+        public string ReportType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GenerateCsvReportResponse
+    {
+        public int ErrorCode { get; set; }
+        public string Path { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GenerateCustomReport
+    {
+        public CustomReportTemplate CustomReportTemplate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GenerateCustomReportResponse
+    {
+        public string Data { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetAllAvailableFields
+    {
+        public int ErrorCode { get; set; }
+        public List<string> Fields { get; set; } = new List<string>();
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -263,6 +360,19 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCertificateTemplateRequest
+    {
+        public int Id { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCertificateTemplateResponse
+    {
+        public CertificateTemplate CertificateTemplate { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetCustomFields
     {
     }
@@ -271,6 +381,26 @@ namespace com.honeywell.usp.message.operations.database
     public partial class GetCustomFieldsResponse
     {
         public List<CustomFields> CustomFields { get; set; } = new List<CustomFields>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomReportTemplatList
+    {
+        public List<CustomReportTemplate> CustomReportTemplate { get; set; } = new List<CustomReportTemplate>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomReportTemplateByNameReportType
+    {
+        public string ReportType { get; set; }
+        public string TemplateName { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetCustomReportTemplateByType
+    {
+        public string ReportType { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -464,6 +594,21 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetReportDisplaySetting
+    {
+        public List<CustomReportTemplate> CustomReportTemplate { get; set; } = new List<CustomReportTemplate>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetScheduleDownloadData
+    {
+        public int ErrorCode { get; set; }
+        public List<ScheduleDownloadData> ScheduleDownloadDataList { get; set; } = new List<ScheduleDownloadData>();
+        public int ScheduleType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class GetSessionLogs
     {
         public int ProductType { get; set; }
@@ -516,8 +661,22 @@ namespace com.honeywell.usp.message.operations.database
     public partial class GetSummaryOfEventsResponse
     {
         public int ErrorCode { get; set; }
+        public ReportDisplaySetting ReportDisplaySetting { get; set; }
         public List<SummaryOfEvents> SummaryOfEvents { get; set; } = new List<SummaryOfEvents>();
         public int TotalCount { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetTestCertificateTemplateList
+    {
+        public List<CertificateTemplate> CustomReportTemplate { get; set; } = new List<CertificateTemplate>();
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class GetTestCertificateTemplateListByType
+    {
+        public string ReportType { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -609,10 +768,38 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class InvokeGenerateCertificateRequest
+    {
+        public string DeviceSerialNumber { get; set; }
+        public int Id { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class IsUserDefinedDeviceTemplateExisted
     {
         public int ProductId { get; set; }
         public List<int> SensorId { get; set; } = new List<int>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class LastestTestReportRequest
+    {
+        public string DeviceType { get; set; }
+        public long EndDate { get; set; }
+        public string ReportType { get; set; }
+        public long StartDate { get; set; }
+        public int TestInterval { get; set; }
+        public string TestType { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class LastestTestReportResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<DeviceTestResult> ReportData { get; set; } = new List<DeviceTestResult>();
+        public ReportDisplaySetting ReportDisplaySetting { get; set; }
+        public LastestTestReportRequest ReportRequest { get; set; }
+        public string ReportType { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -631,6 +818,52 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class RemoveReportDisplaySetting
+    {
+        public CustomReportTemplate CustomReportTemplate { get; set; }
+        public int ErrorCode { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReportDisplaySetting
+    {
+        public string ReportHeaderLogo { get; set; }
+        public string ReportHeading { get; set; }
+        public string ReportTitle { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReportScheduleHistory
+    {
+        public int ErrorCode { get; set; }
+        public string FilePath { get; set; }
+        public string ReportName { get; set; }
+        public string ReportType { get; set; }
+        public long RunTime { get; set; }
+        public int ScheduleId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReportScheduleHistoryRequest
+    {
+        public long EndTime { get; set; }
+        public long StartTime { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ReportScheduleHistoryResponse
+    {
+        public int ErrorCode { get; set; }
+        public List<ReportScheduleHistory> ReportScheduleHistory { get; set; } = new List<ReportScheduleHistory>();
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class SaveCertificateTemplate
+    {
+        public CertificateTemplate CertificateTemplate { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class SaveProxyServer
     {
         public bool IsValidating { get; set; }
@@ -642,6 +875,28 @@ namespace com.honeywell.usp.message.operations.database
     {
         public int ErrorCode { get; set; }
         public bool Success { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ScheduleDownloadData
+    {
+        public List<DeviceCommonInfo> DeviceCommonInfo { get; set; } = new List<DeviceCommonInfo>();
+        public LastScheduleSummary LastScheduleSummary { get; set; }
+        public int OccurInDays { get; set; }
+        public int OccurInHours { get; set; }
+        public int Occurence { get; set; }
+        public string ReportScheduleInfo { get; set; }
+        public long ScheduleDateTime { get; set; }
+        public int ScheduleId { get; set; }
+        public int ScheduleType { get; set; }
+        public string Status { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class ScheduleDownloadDataResponse
+    {
+        public int ErrorCode { get; set; }
+        public int ScheduleId { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -680,6 +935,13 @@ namespace com.honeywell.usp.message.operations.database
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class StopScheduleDownload
+    {
+        public int ErrorCode { get; set; }
+        public int ScheduleId { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
     public partial class UpdateCustomFields
     {
         public CustomFields CustomFields { get; set; }
@@ -705,6 +967,13 @@ namespace com.honeywell.usp.message.operations.database
     {
         public int ErrorCode { get; set; }
         public LocationFields LocationFields { get; set; }
+    }
+
+    [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
+    public partial class UpdateReportDisplaySetting
+    {
+        public CustomReportTemplate CustomReportTemplate { get; set; }
+        public int ErrorCode { get; set; }
     }
 
     [ProtoContract(ImplicitFields = ImplicitFields.AllPublic)]
@@ -880,6 +1149,7 @@ namespace com.honeywell.usp.message.operations.devicemanagement
         public int ErrorCode { get; set; }
         public string FilePath { get; set; }
         public bool Finished { get; set; }
+        public string HtmlContent { get; set; }
         public int Progress { get; set; }
         public string Result { get; set; }
         public string Status { get; set; }

@@ -56,5 +56,10 @@ namespace UspStandardWeb.USPConstants
         /// interval is shown as NA.
         /// </summary>
         public static readonly string[] bwDeviceType = { "BWUltra", "BWSolo", "BWClip4", "BWClip" };
+
+        /// <summary>
+        /// The file extensions a generated custom report may have.
+        /// </summary>
+        public static readonly string[] SupportedReportTypes = { ".csv", ".pdf" };
     }
 }

@@ -1,36 +1,19 @@
-using com.honeywell.usp.common.UspException;
  using log4net;
 using System;
 using System.Web;
 using System.Web.Mvc;
 using UspStandardWeb.Helpers;
 using Newtonsoft.Json;
-using com.honeywell.usp.message.common;
 using com.honeywell.usp.message.models.errorcode;
 using Newtonsoft.Json.Linq;
 using UspStandardWeb.Models;
-using UspStandardWeb.Constants;
 using com.honeywell.usp.common.applicationlogger;
-using UspStandardWeb.BusinessLayers.AuthHandler;
-using UspStandardWeb.BusinessLayers.DataManager;
-using com.honeywell.usp.device.select;
-using UspStandardWeb.BusinessLayers.Report;
 using UspStandardWeb.BusinessLayers.UserHandler;
-using IniConfig;
-using UspStandardWeb.BusinessLayers.DeviceUploadHandler;
 using UspStandardWeb.BusinessLayers;
-using UspStandardWeb.BusinessLayers.TabEfficacyHandler;
-using UspStandardWeb.BusinessLayers.RefreshSaasTokenHandler;
-using com.honeywell.usp.device.delete;
-using com.honeywell.usp.message.models.login;
-using com.honeywell.usp.message.models.sensor;
-using UspStandardWeb.BusinessLayers.WorkForceHandler;
-using com.honeywell.usp.message.operations.reports;
 using com.honeywell.usp.message.operations.database;
 using UspStandardWeb.BusinessLayers.CertificateHandler;
 using com.honeywell.usp.message.operations.deviceupload;
 using com.honeywell.usp.message.models.common;
-using UspStandardWeb.BusinessLayers.DeviceTypeHandler;
 
 namespace UspStandardWeb.Controllers.ApiControllers
 {
@@ -61,12 +44,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 // reach the validation call.
                 if (string.IsNullOrWhiteSpace(saveTemplateJson.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorLogin));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorLogin)));
                 }
 
                 if (!Helper.IsValidRequest(saveTemplateJson.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
 
                 var certificateTemplateResponseBeingSaved = new BumpCalCertificateApi();
@@ -83,7 +66,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 }
                 else
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
             }
             catch (Exception ex)
@@ -91,7 +74,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 // Only the log gets the exception. The client receives errorTechnical without the
                 // exception text.
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, ex, message: "CertificateController - SaveTemplate: " + ex.Message);
-                return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
             }
         }
 
@@ -110,12 +93,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 if (string.IsNullOrWhiteSpace(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorLogin));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorLogin)));
                 }
 
                 if (!Helper.IsValidRequest(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
 
                 var certificateTemplateResponseGetTemplateDetails = new BumpCalCertificateApi();
@@ -128,13 +111,13 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 }
                 else
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
             }
             catch (Exception ex)
             {
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, ex, message: "CertificateController - GetTemplateDetails: " + ex.Message);
-                return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
             }
         }        
 
@@ -151,12 +134,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 if (string.IsNullOrWhiteSpace(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorLogin));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorLogin)));
                 }
 
                 if (!Helper.IsValidRequest(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
 
                 var certificateTemplateResponseGetTemplateDetails = new BumpCalCertificateApi();
@@ -169,13 +152,13 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 }
                 else
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
             }
             catch (Exception ex)
             {
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, ex, message: "CertificateController - DeleteTemplate: " + ex.Message);
-                return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
             }
         }
 
@@ -192,12 +175,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 if (string.IsNullOrWhiteSpace(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorLogin));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorLogin)));
                 }
 
                 if (!Helper.IsValidRequest(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
 
                 var certificateTemplateResponseGetTemplateDetails = new BumpCalCertificateApi();
@@ -210,13 +193,13 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 }
                 else
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
             }
             catch (Exception ex)
             {
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, ex, message: "CertificateController - SaveTemplate: " + ex.Message);
-                return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
             }
         }
 
@@ -232,12 +215,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 if (string.IsNullOrWhiteSpace(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorLogin));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorLogin)));
                 }
 
                 if (!Helper.IsValidRequest(certificateTemplatRequestHeader.Token))
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
 
                 var certificateTemplateResponseGetTemplateDetails = new BumpCalCertificateApi();
@@ -250,13 +233,13 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 }
                 else
                 {
-                    return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                    return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
                 }
             }
             catch (Exception ex)
             {
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, ex, message: "CertificateController - SaveTemplate: " + ex.Message);
-                return JObject.Parse(JsonConvert.SerializeObject(ErrorCodeTable.errorTechnical));
+                return JObject.Parse(JsonConvert.SerializeObject(new CustomErrorCode<ErrorCodeTable>(ErrorCodeTable.errorTechnical)));
             }
         }
     }

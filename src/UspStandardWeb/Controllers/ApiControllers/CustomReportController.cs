@@ -4,7 +4,6 @@ using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UspStandardWeb.BusinessLayers.DataHandler;
-using UspStandardWeb.BusinessLayers.SpreadsheetHandler;
 using UspStandardWeb.USPConstants;
 using com.honeywell.usp.common.applicationlogger;
 using System.Web.Mvc;
