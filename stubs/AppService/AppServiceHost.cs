@@ -29,6 +29,7 @@ namespace AppService
             RegisterMaintenanceHandlers();
             RegisterDeviceDataHandlers();
             RegisterConfigurationHandlers();
+            RegisterReportHandlers();
         }
 
         public Store Store { get; }

@@ -32,8 +32,9 @@ namespace AppService
                 {
                     return new GetRequestProcessedResultResponse { ErrorCode = Store.NotFound, Finished = true };
                 }
-                string file;
+                string file, html;
                 Store.RequestFiles.TryGetValue(info.MessageGUID, out file);
+                Store.RequestHtml.TryGetValue(info.MessageGUID, out html);
                 return new GetRequestProcessedResultResponse
                 {
                     ErrorCode = info.Status == Store.Cancelled ? Store.RequestCancelled : info.Status == Store.Failed ? Store.RequestFailed : 0,
@@ -41,7 +42,8 @@ namespace AppService
                     Progress = info.Status == Store.Queued ? 0 : 100,
                     Status = info.Status,
                     Result = info.Result,
-                    FilePath = file
+                    FilePath = file,
+                    HtmlContent = html
                 };
             });
 
@@ -364,16 +366,17 @@ namespace AppService
                 var days = Store.FilterEvents(devices, request.QueryCondition, request.DeviceHistoryEventType, request.AlarmStatus, request.Worker)
                     .GroupBy(e => e.EventTime / 86400 * 86400)
                     .Select(g => new SummaryOfEvents { DateTime = g.Key, EventCount = g.Count(), SessionCount = g.Select(e => e.SessionId).Distinct().Count() }).ToList();
-                var response = new GetSummaryOfEventsResponse { TotalCount = Store.Total(days.Count, request.QueryCondition) };
+                var response = new GetSummaryOfEventsResponse { TotalCount = Store.Total(days.Count, request.QueryCondition), ReportDisplaySetting = Store.ReportDisplaySetting };
                 response.SummaryOfEvents.AddRange(Store.Page(days, request.QueryCondition));
                 return response;
             });
 
-            // The sessions in which the events asked for happened, each with those events.
+            // The sessions in which the events asked for happened, each with those events. The report
+            // hub asks for them without an access token (a hub has no session): that is answered.
             On<GetSessionsOfEvents, GetSessionsOfEventsResponse>((request, token) =>
             {
                 List<string> devices = Store.NamedDevices(request.SerialNumber);
-                if (SessionUser(token) == null || devices == null)
+                if ((token != null && SessionUser(token) == null) || devices == null)
                 {
                     return new GetSessionsOfEventsResponse { ErrorCode = devices == null ? Store.NotFound : Store.InvalidSession };
                 }
