@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Web;
 using System.Web.SessionState;
 using com.honeywell.usp.message.operations.database;
@@ -34,11 +33,7 @@ namespace UspStandardWeb.Tests
         {
             this.app = app;
             browser = new Browser(app.Web);
-            browser.Open("/");
-            browser.Post("/User/IsUserExisted", new Dictionary<string, string> { { "data", new JObject { { "UserId", "administrator" }, { "Token", browser.Token } }.ToString() } });
-            browser.Open("/");
-            var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
-            browser.Post("/Login/DoLogin", new Dictionary<string, string> { { "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())) } });
+            browser.SignIn("administrator", "Admin#2026");
             browser.Open("/Index/Index");
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -29,12 +28,7 @@ namespace UspStandardWeb.Tests
         private void SignIn()
         {
             browser = new Browser(app.Web);
-            browser.Open("/");
-            // The sign-in page checks the user first: the service's locale and resource strings.
-            browser.Post("/User/IsUserExisted", new Dictionary<string, string> { { "data", new JObject { { "UserId", "administrator" }, { "Token", browser.Token } }.ToString() } });
-            browser.Open("/");
-            var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
-            browser.Post("/Login/DoLogin", new Dictionary<string, string> { { "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())) } });
+            browser.SignIn("administrator", "Admin#2026");
             browser.Open("/Index/Index");
             guid = browser.Guid;
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text;
 using System.Web;
 using com.honeywell.usp.message.models.device.generic;
 using Newtonsoft.Json.Linq;
@@ -47,11 +46,7 @@ namespace UspStandardWeb.Tests
         private Browser SignIn()
         {
             var browser = new Browser(app.Web);
-            browser.Open("/");
-            browser.Post("/User/IsUserExisted", new Dictionary<string, string> { { "data", new JObject { { "UserId", "administrator" }, { "Token", browser.Token } }.ToString() } });
-            browser.Open("/");
-            var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
-            browser.Post("/Login/DoLogin", new Dictionary<string, string> { { "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())) } });
+            browser.SignIn("administrator", "Admin#2026");
             return browser;
         }
 

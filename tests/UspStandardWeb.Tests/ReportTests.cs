@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using System.Web;
 using System.Web.SessionState;
 using com.honeywell.usp.message.operations.database;
@@ -35,11 +34,7 @@ namespace UspStandardWeb.Tests
         public ReportTests(WebAppFixture app)
         {
             browser = new Browser(app.Web);
-            browser.Open("/");
-            Post("/User/IsUserExisted", "data", new JObject { { "UserId", "administrator" }, { "Token", browser.Token } }.ToString());
-            browser.Open("/");
-            var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
-            accessToken = (string)Post("/Login/DoLogin", "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())))["AccessToken"];
+            accessToken = (string)browser.SignIn("administrator", "Admin#2026")["AccessToken"];
             browser.Open("/Index/Index");
             this.app = app;
         }

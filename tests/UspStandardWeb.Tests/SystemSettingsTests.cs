@@ -22,9 +22,7 @@ namespace UspStandardWeb.Tests
         {
             this.app = app;
             browser = new Browser(app.Web);
-            browser.Open("/");
-            var login = new JObject { { "UserId", "administrator" }, { "Password", "Admin#2026" }, { "token", browser.Token } };
-            browser.Post("/Login/DoLogin", Form("getlogindatajson", Base64(login)));
+            browser.SignIn("administrator", "Admin#2026");
         }
 
         private static Dictionary<string, string> Form(params string[] pairs)

@@ -218,6 +218,19 @@ namespace UspStandardWeb.Tests
             return response;
         }
 
+        /// <summary>
+        /// Signs in as the sign-in page does: the user check first (it loads the service's locale
+        /// and texts), then DoLogin. Returns DoLogin's answer.
+        /// </summary>
+        public JToken SignIn(string userId, string password)
+        {
+            Open("/");
+            Post("/User/IsUserExisted", new Dictionary<string, string> { { "data", new JObject { { "UserId", userId }, { "Token", Token } }.ToString() } });
+            Open("/");
+            var login = new JObject { { "UserId", userId }, { "Password", password }, { "token", Token } };
+            return Post("/Login/DoLogin", new Dictionary<string, string> { { "getlogindatajson", Convert.ToBase64String(Encoding.UTF8.GetBytes(login.ToString())) } }).Json;
+        }
+
         /// <summary>The token JSON that every AJAX action reads.</summary>
         public string Token
         {
