@@ -208,6 +208,23 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
+        public void DeviceConfigurationSavedToAFileHoldsItsTemplateFieldsWithTheChanges()
+        {
+            string file = TempFile("microclip.BWT");
+            string defaults = (string)Form("/Configuration/GetDefaultConfigurationFilePath", "deviceType", "MicroDock II")["ConfigFilePath"];
+            JObject opened = (JObject)Form("/Configuration/GetMicroDockConfigurationFromFile", "filePath", defaults);
+            var saved = new JObject { { "setdeviceconfiguration", opened }, { "ProductName", "GasAlertMicroClip" }, { "SettingsData", new JArray(Setting(15002, "30"), Setting(20002, "1")) } };
+
+            JToken answer = Form("/Configuration/SetDockConfigurationToFile", "savedConfiguration", HttpUtility.UrlEncode(saved.ToString()), "configFilePath", file, "deviceType", "MicroDock II");
+
+            Assert.Equal(0, (int)answer["ErrorCode"]);
+            JToken written = JObject.Parse(File.ReadAllText(file))["DockStationConfigInfo"]["DeviceConfiguration"][0];
+            JToken datalog = written["DeviceProperties"]["DeviceProperties"].Single();
+            Assert.Equal(new[] { "Datalog interval", "30" }, new[] { (string)datalog["FieldName"], (string)datalog["FieldValue"] });
+            Assert.Equal("1", Value(written["DockStationProperties"], 20002));
+        }
+
+        [Fact]
         public void ConfigurationToFileAddsTheOtherDeviceOfTheOpenedFile()
         {
             string file = TempFile("pair.BWT");

@@ -38,6 +38,7 @@ namespace UspStandardWeb.Tests
             }
             CopyDirectory(Path.Combine(source, "Views"), Path.Combine(WebRoot, "Views"));
             CopyDirectory(Path.Combine(source, "DataDump"), Path.Combine(WebRoot, "DataDump"));
+            CopyDirectory(Path.Combine(source, "DeviceConfig"), Path.Combine(WebRoot, "DeviceConfig"));
             CopyDirectory(Path.Combine(source, "bin"), Path.Combine(WebRoot, "bin"));
             CopyDirectory(AppDomain.CurrentDomain.BaseDirectory, Path.Combine(WebRoot, "bin"));
             Directory.CreateDirectory(Path.Combine(WebRoot, "App_Data"));

@@ -90,19 +90,19 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 {
                     if (ProductName.ToLower().Equals("bw clip"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWClip\BWIntelliDocxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWClip/BWIntelliDocxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("gasalertmicroclip"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MCClip\MCIntelliDocxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MCClip/MCIntelliDocxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("bw solo"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWSolo\BWSoloIntelliDocxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWSolo/BWSoloIntelliDocxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("bw clip4"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWClip4\BWClip4IntelliDocxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWClip4/BWClip4IntelliDocxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("gasalertquattro"))
                     {
@@ -110,19 +110,19 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         // template and the model-specific multi-bay one.
                         if (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.Singlebay)
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MicroDock\GasAlertMicroDock.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MicroDock/GasAlertMicroDock.json")));
                             _iDevicePropertiesIndex = 2;
                         }
                         else
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWQuattro\BWQuattroConfig.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWQuattro/BWQuattroConfig.json")));
                         }
                     }
                     else if (ProductName.ToLower().Equals("gasalertmicro 5"))
                     {
                         if (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.Singlebay)
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MicroDock\GasAlertMicroDock.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MicroDock/GasAlertMicroDock.json")));
                             _iDevicePropertiesIndex = 3;
                         }
                     }
@@ -130,7 +130,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                     {
                         if (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.Singlebay)
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MicroDock\GasAlertMicroDock.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MicroDock/GasAlertMicroDock.json")));
                             _iDevicePropertiesIndex = 4;
                         }
                     }
@@ -140,34 +140,34 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         // its own template even when it is single-bay.
                         if (Convert.ToString(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["ProductName"]).Equals("IntelliDoXForMaxXT"))
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MaxXT\GAMaxxtIdox.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MaxXT/GAMaxxtIdox.json")));
                         }
                         else if (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.Singlebay)
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MicroDock\GasAlertMicroDock.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MicroDock/GasAlertMicroDock.json")));
                             _iDevicePropertiesIndex = 1;
                         }
                         else
                         {
-                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\MaxXT\BWMaxXT.json")));
+                            _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/MaxXT/BWMaxXT.json")));
                         }
                     }
                     else if (ProductName.ToLower().Equals("bw ultra"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWUltra\BWUltraIntelliDocxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWUltra/BWUltraIntelliDocxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("bw icon"))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWIcon\BWIconIntellidoxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWIcon/BWIconIntellidoxConfig.json")));
                     }
                     else if (ProductName.ToLower().Equals("bw flex") && (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.Singlebay))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWIcon\BWIconIntellidoxConfig.json")));
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWIcon/BWIconIntellidoxConfig.json")));
                         _iDevicePropertiesIndex = 1;
                     }
                     else if (ProductName.ToLower().Equals("bw flex") && (Convert.ToInt32(_currrentDeviceData["DockStationConfigInfo"]["DeviceCommonInfo"]["DeviceCategory"]) == (int)DataTypeEnum.DockStationCategory.MultiBays))
                     {
-                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~\DeviceConfig\BWFlex\BWFlexIRConfig.json"))); 
+                        _intellidocxConfigBase = JObject.Parse(System.IO.File.ReadAllText(HttpContext.Current.Server.MapPath(@"~/DeviceConfig/BWFlex/BWFlexIRConfig.json"))); 
                         _iDevicePropertiesIndex = 0;
                     }
                 }
