@@ -52,10 +52,32 @@ namespace AppService
             jsonHandlers[typeof(TRequest).Name] = (json, accessToken) => handler(JsonConvert.DeserializeObject<TRequest>(json), accessToken);
         }
 
+        /// <summary>The web app's INI: its AppServiceReady flag is 1 while the host listens, 0 after.</summary>
+        public string SettingsFile { get; set; }
+
         public void Start()
         {
             listener.Start();
             listener.BeginGetContext(OnContext, null);
+            SetReady("1");
+        }
+
+        /// <summary>Sets AppServiceReady in SettingsFile, in its line, else first in [Sotera].</summary>
+        private void SetReady(string flag)
+        {
+            if (SettingsFile == null)
+            {
+                return;
+            }
+            List<string> lines = new List<string>(File.ReadAllLines(SettingsFile));
+            int line = lines.FindIndex(l => l.Trim().StartsWith("AppServiceReady=", StringComparison.OrdinalIgnoreCase));
+            if (line < 0)
+            {
+                line = lines.FindIndex(l => l.Trim().Equals("[Sotera]", StringComparison.OrdinalIgnoreCase)) + 1;
+                lines.Insert(line, "");
+            }
+            lines[line] = "AppServiceReady=" + flag;
+            File.WriteAllLines(SettingsFile, lines);
         }
 
         private void OnContext(IAsyncResult result)
@@ -147,6 +169,7 @@ namespace AppService
         public void Dispose()
         {
             listener.Close();
+            SetReady("0");
         }
     }
 }

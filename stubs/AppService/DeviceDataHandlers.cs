@@ -26,6 +26,14 @@ namespace AppService
                 {
                     return new GetRequestProcessedResultResponse { ErrorCode = Store.InvalidSession, Finished = true };
                 }
+                // A migration is kept as a request under the envelope that started it; reading its
+                // result is a read of its status.
+                QueuedJob migration = Store.Migrations.LastOrDefault(m => m.MessageGUID == request.MessageGUID);
+                if (migration != null)
+                {
+                    StepMigration(migration);
+                    return new GetRequestProcessedResultResponse { Finished = migration.IsFinished, Progress = migration.Progress, Status = migration.Status };
+                }
                 Store.RunQueuedRequests();
                 RequestInfo info = Store.Requests.LastOrDefault(r => r.MessageGUID == request.MessageGUID);
                 if (info == null)

@@ -38,19 +38,7 @@ namespace AppService
                 {
                     return new GetDeviceMigrationStatusResponse { ErrorCode = Store.NotFound, IsFinished = true };
                 }
-                // Migrating a file reads it through; a file that is missing or unreadable fails.
-                job.Step(path =>
-                {
-                    try
-                    {
-                        File.ReadAllBytes(path);
-                        return true;
-                    }
-                    catch (Exception)
-                    {
-                        return false;
-                    }
-                });
+                StepMigration(job);
                 var response = new GetDeviceMigrationStatusResponse
                 {
                     RequestId = job.RequestId,
@@ -163,6 +151,23 @@ namespace AppService
             return new SendCommandToDeviceResponse();
         }
 
+        /// <summary>Migrates the next file: reads it through; a file that is missing or unreadable fails.</summary>
+        private static void StepMigration(QueuedJob job)
+        {
+            job.Step(path =>
+            {
+                try
+                {
+                    File.ReadAllBytes(path);
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            });
+        }
+
         /// <summary>Queues a migration of the given files, unless one is still running.</summary>
         private DataMigrationResponse StartMigration(System.Collections.Generic.IEnumerable<string> files)
         {
@@ -171,7 +176,7 @@ namespace AppService
             {
                 return new DataMigrationResponse { ErrorCode = Store.Duplicate, RequestId = running.RequestId };
             }
-            var job = new QueuedJob { Items = files.ToList() };
+            var job = new QueuedJob { Items = files.ToList(), MessageGUID = MessageGuid };
             Store.Migrations.Add(job);
             return new DataMigrationResponse { RequestId = job.RequestId };
         }

@@ -3,8 +3,9 @@
 // state kept in memory, seeded from data.json. Usage: AppService.exe <settings.ini> [data.json]
 using System;
 using System.IO;
-using System.Threading;
 using com.honeywell.usp.Fog.IniConfig;
+using Mono.Unix;
+using Mono.Unix.Native;
 
 namespace AppService
 {
@@ -18,15 +19,23 @@ namespace AppService
                 return 2;
             }
             string dataFile = args.Length > 1 ? args[1] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json");
-            string url = "";
-            IniUtil.GetKey(CommonConstants.guid, args[0], CommonConstants.iniFileSotera, CommonConstants.iniFileApiService, ref url, "");
-            using (var host = new AppServiceHost(url, Store.Load(dataFile)))
+            using (Start(args[0], dataFile))
             {
-                host.Start();
-                Console.WriteLine("App service stand-in listening on " + url);
-                new ManualResetEvent(false).WaitOne();
+                Console.WriteLine("App service stand-in listening where " + args[0] + " says");
+                // Stops on SIGTERM (./run's kill) or SIGINT, so that the INI's ready flag goes back to 0.
+                UnixSignal.WaitAny(new[] { new UnixSignal(Signum.SIGTERM), new UnixSignal(Signum.SIGINT) });
             }
             return 0;
+        }
+
+        /// <summary>Starts the stand-in where the INI's ApiService says, with that INI as its SettingsFile.</summary>
+        public static AppServiceHost Start(string settingsFile, string dataFile)
+        {
+            string url = "";
+            IniUtil.GetKey(CommonConstants.guid, settingsFile, CommonConstants.iniFileSotera, CommonConstants.iniFileApiService, ref url, "");
+            var host = new AppServiceHost(url, Store.Load(dataFile)) { SettingsFile = settingsFile };
+            host.Start();
+            return host;
         }
     }
 }

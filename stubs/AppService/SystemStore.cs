@@ -45,6 +45,8 @@ namespace AppService
     public class QueuedJob
     {
         public string RequestId { get; } = System.Guid.NewGuid().ToString();
+        /// <summary>The MessageGUID of the envelope that started it; its request result reads the job.</summary>
+        public string MessageGUID { get; set; }
         public List<string> Items { get; set; } = new List<string>();
         public int Done { get; set; }
         public List<string> Succeeded { get; } = new List<string>();

@@ -20,7 +20,8 @@ namespace AppService
                 ErrorCode = Store.FindUser(request.UserName) != null ? Store.UserExists : Store.UnknownUser,
                 IsExisted = Store.FindUser(request.UserName) != null,
                 SystemLocale = Store.SystemLocale,
-                ResourceKeyValues = JsonConvert.SerializeObject(Store.Resources)
+                ResourceKeyValues = JsonConvert.SerializeObject(Store.Resources),
+                AccessToken = Store.IsSignedIn(token) ? token : null
             });
 
             On<Login, LoginResponse>((request, token) =>

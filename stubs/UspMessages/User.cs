@@ -91,6 +91,7 @@ namespace com.honeywell.usp.message.operations.user
         public bool IsExisted { get; set; }
         public string SystemLocale { get; set; }
         public string ResourceKeyValues { get; set; }
+        public string AccessToken { get; set; }
     }
 }
 

@@ -260,6 +260,20 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
+        public void ThePagesPollReportsTheMigrationsProgressUntilItFinishes()
+        {
+            string present = Path.GetTempFileName();
+            Post("/Utility/MigrateUser", "locations", new JArray(present, present + ".missing").ToString(), "source", "prs", "language", "en");
+
+            JToken first = Post("/Utility/CheckDeviceDatalogDownload");
+            JToken last = Post("/Utility/CheckDeviceDatalogDownload");
+            Assert.Equal("True 50 False", first["IsUserMigration"] + " " + first["Progress"] + " " + first["Finished"]);
+            Assert.Equal("True 100 True", last["IsUserMigration"] + " " + last["Progress"] + " " + last["Finished"]);
+            Assert.Null(Post("/Utility/CheckDeviceDatalogDownload")["IsUserMigration"]);
+            File.Delete(present);
+        }
+
+        [Fact]
         public void TheMigrationWithoutALanguageIsTheGetForm()
         {
             string present = Path.GetTempFileName();

@@ -205,6 +205,15 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
+        public void ASignedInPageThatAsksForTheLocaleKeepsItsSession()
+        {
+            Browser admin = SignedIn("administrator", "Admin#2026");
+
+            Assert.Equal("en-US", (string)Call(admin, "/User/GetApplicationLocale", "x", new JObject())["SystemLocale"]);
+            Assert.Contains("administrator", Names(List(admin)));
+        }
+
+        [Fact]
         public void RolesAreListedForAllAndForOneUser()
         {
             Browser admin = SignedIn("administrator", "Admin#2026");

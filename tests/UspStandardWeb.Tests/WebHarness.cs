@@ -26,11 +26,13 @@ namespace UspStandardWeb.Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             string url = "http://127.0.0.1:" + port + "/AppService/";
-            AppService = new AppServiceHost(url, Store.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json")));
-            AppService.Start();
-
             string source = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "src", "UspStandardWeb"));
             WebRoot = Path.Combine(Path.GetTempPath(), "uspweb-" + port);
+            string settings = Path.Combine(WebRoot, "App_Data", "UspSettings.ini");
+            Directory.CreateDirectory(Path.GetDirectoryName(settings));
+            File.WriteAllText(settings, "[Sotera]\nApiService=" + url + "\nAppServiceReady=0\n");
+            AppService = Program.Start(settings, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json"));
+
             foreach (string name in new[] { "Web.config", "Global.asax" })
             {
                 Directory.CreateDirectory(WebRoot);
@@ -41,8 +43,6 @@ namespace UspStandardWeb.Tests
             CopyDirectory(Path.Combine(source, "DeviceConfig"), Path.Combine(WebRoot, "DeviceConfig"));
             CopyDirectory(Path.Combine(source, "bin"), Path.Combine(WebRoot, "bin"));
             CopyDirectory(AppDomain.CurrentDomain.BaseDirectory, Path.Combine(WebRoot, "bin"));
-            Directory.CreateDirectory(Path.Combine(WebRoot, "App_Data"));
-            File.WriteAllText(Path.Combine(WebRoot, "App_Data", "UspSettings.ini"), "[Sotera]\nApiService=" + url + "\nAppServiceReady=1\n");
             Web = (WebHost)ApplicationHost.CreateApplicationHost(typeof(WebHost), "/", WebRoot);
         }
 

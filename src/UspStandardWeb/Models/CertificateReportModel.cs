@@ -29,6 +29,7 @@ namespace UspStandardWeb.Models
 
         public string FolderLocation { get; set; }
 
+        [System.Web.Mvc.AllowHtml]
         public string Content { get; set; }
 
         public string deviceSerialNo { get; set; }

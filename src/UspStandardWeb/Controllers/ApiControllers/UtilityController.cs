@@ -141,7 +141,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                     {
                         usermigrationObj.Add("IsUserMigration", true);
                         if (Convert.ToBoolean(usermigrationObj["Finished"]) ||
-                            Convert.ToInt16(usermigrationObj["Errorcode"]) != 0)
+                            Convert.ToInt16(usermigrationObj["ErrorCode"]) != 0)
                         {
                             Session["userMigration"] = null;
                         }
