@@ -35,7 +35,6 @@ namespace UspStandardWeb.Tests
 
             foreach (string name in new[] { "Web.config", "Global.asax" })
             {
-                Directory.CreateDirectory(WebRoot);
                 File.Copy(Path.Combine(source, name), Path.Combine(WebRoot, name), true);
             }
             CopyDirectory(Path.Combine(source, "Views"), Path.Combine(WebRoot, "Views"));
