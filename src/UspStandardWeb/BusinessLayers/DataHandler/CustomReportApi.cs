@@ -42,7 +42,7 @@ namespace UspStandardWeb.BusinessLayers.DataHandler
                 // Only the first template in the reply is read. Heading and logo stay null when
                 // that template has no display setting.
                 string heading = reportDisplaySetting.CustomReportTemplate.FirstOrDefault()
-                    .ReportDisplaySetting?.ReportHeading;
+                    ?.ReportDisplaySetting?.ReportHeading;
 
                 // The get, save, remove and update methods all return this same shape, {
                 // ErrorCode, ResponseData { Heading, ReportHeaderLogo } }, so the client can read
@@ -53,7 +53,7 @@ namespace UspStandardWeb.BusinessLayers.DataHandler
                     ResponseData = new
                     {
                         Heading = heading == null ? null : heading,
-                        ReportHeaderLogo = reportDisplaySetting.CustomReportTemplate.FirstOrDefault().ReportDisplaySetting?.ReportHeaderLogo != null ?
+                        ReportHeaderLogo = reportDisplaySetting.CustomReportTemplate.FirstOrDefault()?.ReportDisplaySetting?.ReportHeaderLogo != null ?
                         reportDisplaySetting.CustomReportTemplate.FirstOrDefault().ReportDisplaySetting.ReportHeaderLogo : null
                     }
                 };
