@@ -302,7 +302,7 @@ namespace UspStandardWeb.Tests
         {
             Assert.Equal(string.Join("\n",
                 "4:1794920400,1794992400", "4 events", "bump 1794984300", "calibration 1789466400", "session UL0001-1",
-                "types 1,4 alarms 3,7 workers newhire", "last datalog 1795006800 O2=19.1 keys LogTime,DataLogSummary",
+                "types 1,4 alarms 3,7 workers newhire", "datalogs 1794906000,1794920400,1794992400,1795006800 O2=19.1 keys O2,LEL,H2S,CO,SO2",
                 "grid 4: UL0001 EVENTLOG 1794960000,UL0001 EVENTLOG 1794873600", "105 104"), app.Web.Run(Reads));
             var store = app.AppService.Store;
             long used = store.Datalogs.Count + store.DeviceEvents.Count + store.DeviceSessions.Count + store.TestResults.Count;
@@ -381,7 +381,7 @@ namespace UspStandardWeb.Tests
                     "calibration " + test(WebRole1.UIModels.UserUIModel.testtype.DTT_CALIBRATION),
                     "session " + session["DeviceSession"].Single()["SessionId"],
                     "types " + string.Join(",", filters["DeviceHistoryEventType"]) + " alarms " + string.Join(",", filters["AlarmStatus"]) + " workers " + string.Join(",", filters["Worker"]),
-                    "last datalog " + datalog["DatalogResponse"].Single()["LogTime"] + " O2=" + datalog["DatalogResponse"][0]["DataLogSummary"]["O2"] + " keys " + string.Join(",", datalog["DataLogSummary"]),
+                    "datalogs " + string.Join(",", datalog["DatalogResponse"].Select(l => l["LogTime"])) + " O2=" + datalog["DatalogResponse"][1]["DataLogSummary"]["O2"] + " keys " + string.Join(",", datalog["DataLogSummary"]),
                     "grid " + grid["TotalCount"] + ": " + string.Join(",", grid["DeviceLog"].Select(r => r["SerialNumber"] + " " + r["LogType"] + " " + r["LogDate"])),
                     invalid + " " + new GetDeviceDatalogApi().GetDeviceDatalog(new GetDeviceDatalogModel { SerialNumber = "NO-SUCH" })["ErrorCode"]);
             });

@@ -90,9 +90,9 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 var dataLogRespones = new JArray();
                 if (dataLogs != null)
                 {
-                    var dataLogResponse = new JObject();
                     dataLogs.ForEach(response =>
                     {
+                        var dataLogResponse = new JObject();
                         dataLogResponse["LogTime"] = response.LogTime;
                         if (response.DataLogSummary != null)
                         {
@@ -104,16 +104,16 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                             });
                             dataLogResponse["DataLogSummary"] = dataLogSummaryObject;
                         }
+                        dataLogRespones.Add(dataLogResponse);
                     });
-                    dataLogRespones.Add(dataLogResponse);
                 }
 
                 jObject["DatalogResponse"] = dataLogRespones;
-                // "DataLogSummary" is only added when the service returned a non-null list.
+                // "DataLogSummary" is only added when the service returned at least one record.
                 if (dataLogRespones.Any())
                 {
                     var dataLogSummaryKeys = new JArray();
-                    foreach (var property in ((JObject)dataLogRespones[0]).Properties())
+                    foreach (var property in ((dataLogRespones[0]["DataLogSummary"] as JObject) ?? new JObject()).Properties())
                     {
                         dataLogSummaryKeys.Add(property.Name);
                     }
