@@ -42,9 +42,9 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 setDeviceConfiguration.DeviceConfigInfo.DeviceCommonInfo = new DeviceCommonInfo();
                 {
 
-                    // Fields in this list are taken only from the user's edits, in the
-                    // SettingsData loop near the end. 18011 and 18501–18507 are also kept out of
-                    // the carry-over from current settings.
+                    // Fields in this list are taken only from the user's edits, in the pairing
+                    // loop when they pair and otherwise in the SettingsData loop near the end.
+                    // 18011 and 18501–18507 are also kept out of the carry-over from current settings.
                     List<int> DevicePropertyFieldId = new List<int>() { 18011,18501,18502,18503,18504,18505,18506,18507,10003,10008,10009,10120,10121,20721,70100,70101};
                     // With New Implemenation receiving  16021 ,16022,16025 and 16026  else these need to be part of List so that XML can be framed correctly
 
@@ -220,6 +220,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                     }
 
                     List<int> fieldidlist = new List<int>();
+                    List<int> pairedEditList = new List<int>();
                     // Parent 101 is always accepted by the DevicePropertyFieldId check near the
                     // end. Parents of paired edits are added as they pair.
                     List<int> zonelist = new List<int> { 101 };
@@ -244,7 +245,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                 // empty string, int.Parse throws, and the whole save returns null.
                                 // RepeatedId is optional.
                                 int parentid1 = int.Parse(Convert.ToString(SaveDeviceData["SettingsData"][arraycnt1]["ParentId"]));
-                                int repeatedId1 = 0;
+                                int repeatedId1 = -1;
                                 if (SaveDeviceData["SettingsData"][arraycnt1]["RepeatedId"] != null)
                                 {
                                     repeatedId1 = int.Parse(Convert.ToString(SaveDeviceData["SettingsData"][arraycnt1]["RepeatedId"]));
@@ -255,14 +256,15 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                 fieldidlist.Add(fieldid1);
                                 // A current property and an edit pair up only when FieldId,
                                 // ParentId and RepeatedId all agree. A missing RepeatedId reads as
-                                // -1 on the current side and 0 on the edit side, so if both lack
-                                // it they never pair. For example, current {FieldId 10003,
-                                // ParentId 101} gets -1, the edit gets 0, and no value is written
-                                // here.
+                                // -1 on both sides, so if both lack it they pair on FieldId and
+                                // ParentId alone. For example, current {FieldId 10003, ParentId
+                                // 101} pairs with an edit of fieldId 10003 under ParentId 101.
                                 if (fieldid == fieldid1 && parentid == parentid1 && repeatedId == repeatedId1)
                                 {
                                     if (zonelist.IndexOf(parentid1) == -1)
                                         zonelist.Add(parentid1);
+                                    if (pairedEditList.IndexOf(arraycnt1) == -1)
+                                        pairedEditList.Add(arraycnt1);
                                     SimpleField deviceProp = new SimpleField();
                                     if (Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"][arraycnt]["FieldType"]) != null)
                                     {
@@ -403,8 +405,9 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         // SettingsData, with no paired current property needed, as long as their
                         // ParentId is 101 or a parent that paired above. For example, fieldId
                         // 18502 under ParentId 101 is always sent; under ParentId 205 it is sent
-                        // only if some edit under 205 paired with a current property.
-                        if (DevicePropertyFieldId.IndexOf(fieldid1) > -1 && zonelist.IndexOf(parentid1) > -1)
+                        // only if some edit under 205 paired with a current property. Edits that
+                        // already paired above are not sent again.
+                        if (DevicePropertyFieldId.IndexOf(fieldid1) > -1 && zonelist.IndexOf(parentid1) > -1 && pairedEditList.IndexOf(arraycnt1) < 0)
                         {
                             SimpleField deviceProp = new SimpleField();
                             deviceProp.FieldId = int.Parse(Convert.ToString(SaveDeviceData["SettingsData"][arraycnt1]["fieldId"]));
