@@ -399,10 +399,9 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         {
                                             // RepeatedId is treated as 1-based into
                                             // SensorCrossCalibrationList, so RepeatedId 1 reads
-                                            // the first entry. An index outside the list throws.
-                                            // The outer catch then logs it and the method returns
-                                            // null.
-                                            JObject sensorCrossCalibrationObject = sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1];
+                                            // the first entry. An index outside the list keeps
+                                            // the device value.
+                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["SensorCrossCalibration_SensorIndex"] != null)
                                             {
                                                 String sensorCrossCalibrationValue = sensorCrossCalibrationObject["SensorCrossCalibration_SensorIndex"].ToString();
@@ -424,14 +423,14 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             // Same 1-based lookup as the sensor-index field.
                                             // RepeatedId 2 reads the second cross-calibration
                                             // entry.
-                                            JObject sensorCrossCalibrationObject = sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1];
+                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["cF"] != null)
                                             {
                                                 // The correction factor is scaled by 100 and
                                                 // truncated toward zero. For example, cF 1.25 gives
                                                 // "125", and cF 0.337 gives 33.7, which becomes
                                                 // "33".
-                                                int factor = (int)(Convert.ToDouble(sensorCrossCalibrationObject["cF"].ToString()) * 100);
+                                                int factor = (int)(Convert.ToDecimal(sensorCrossCalibrationObject["cF"].ToString()) * 100);
                                                 String factorValue = factor.ToString();
                                                 sensorProperties.FieldValue = factorValue;
                                             }
@@ -450,7 +449,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         {
                                             // Same 1-based lookup. The calibration time is passed
                                             // on as the browser's text, unconverted.
-                                            JObject sensorCrossCalibrationObject = sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1];
+                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["calibrationTime"] != null)
                                             {
                                                 String calibrationTimeValue = sensorCrossCalibrationObject["calibrationTime"].ToString();
@@ -734,8 +733,9 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                             }
                             // IDs listed in this switch are added only through the exact FieldId
                             // and RepeatedId match above. Any other ID falls to the default
-                            // branch, which adds a field for every saved entry with the same
-                            // FieldId, whatever that entry's repeatedId is.
+                            // branch, which adds a field for each saved entry with the same
+                            // FieldId that the exact match did not cover, unless the device
+                            // property is repeated and the entry names another repeatedId.
                             switch (FieldId)
                             {
                                 case 15077:
@@ -894,7 +894,8 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
 
                                     // Same exclusion of 10008 and 10009 as in the exact-match
                                     // path.
-                                    if (FieldId != 10008 && FieldId != 10009)
+                                    if (FieldId != 10008 && FieldId != 10009 && RepeatedID != SavedRepeatedID
+                                        && (RepeatedID == -1 || SaveDeviceData["SettingsData"][u]["repeatedId"] == null))
                                     {
                                         setDeviceConfiguration.DeviceConfigInfo.DeviceProperties.Add(simpleField);
                                     }
