@@ -230,26 +230,20 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                     case 16020:
                                         simpleField.FieldValue = Convert.ToString(SaveTemplateData["BumptestInterval"]);
                                         break;
-                                    // Any field not listed above keeps its stored FieldValue when
-                                    // the key exists, provided the new field's FieldValue starts
-                                    // out empty.
+                                    // Any field not listed above keeps its stored FieldValueArray
+                                    // and FieldValue when those keys exist.
                                     default:
-                                        if (!simpleField.FieldValue.Equals(""))
+                                        if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"] != null)
                                         {
-                                            if (simpleField.FieldValueArray.Count != 0)
+                                            List<string> storedValues = temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"].ToObject<List<string>>();
+                                            for (int x = 0; x < storedValues.Count; x++)
                                             {
-                                                for (int x = 0; x < simpleField.FieldValueArray.Count; x++)
-                                                {
-                                                    simpleField.FieldValueArray.Add(Convert.ToString(temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"]));
-                                                }
+                                                simpleField.FieldValueArray.Add(Convert.ToString(storedValues[x]));
                                             }
                                         }
-                                        else
+                                        if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"] != null)
                                         {
-                                            if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"] != null)
-                                            {
-                                                simpleField.FieldValue = Convert.ToString(temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"]);
-                                            }
+                                            simpleField.FieldValue = Convert.ToString(temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"]);
                                         }
                                         break;
                                 }
@@ -287,6 +281,14 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                             if (temp["SensorConfigArray"][i]["SensorProperties"][j]["ParentId"] != null)
                             {
                                 simpleField.ParentId = Convert.ToInt32(temp["SensorConfigArray"][i]["SensorProperties"][j]["ParentId"]);
+                            }
+                            if (temp["SensorConfigArray"][i]["SensorProperties"][j]["RepeatedId"] != null)
+                            {
+                                simpleField.RepeatedId = int.Parse(Convert.ToString(temp["SensorConfigArray"][i]["SensorProperties"][j]["RepeatedId"]));
+                            }
+                            if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"] != null)
+                            {
+                                simpleField.FieldValueArray.AddRange(temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"].ToObject<List<string>>());
                             }
 
                             if (!simpleField.FieldValue.Equals(""))
@@ -353,7 +355,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                     // A device property without a numeric FieldId throws here and aborts the save.
                     int fieldid = int.Parse(Convert.ToString(temp["DeviceProperties"][i]["FieldId"]));
 
-                    int repeadtedId = -1;
+                    int repeadtedId = 0;
                     if (temp["DeviceProperties"][i]["RepeatedId"] != null)
                     {
                         repeadtedId = int.Parse(Convert.ToString(temp["DeviceProperties"][i]["RepeatedId"]));
@@ -373,11 +375,10 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         ids.Add(jfieldid);
                         if (fieldid == jfieldid)
                         {
-                            // An exact match needs both FieldId and RepeatedId to agree. A missing
-                            // stored RepeatedId counts as -1 and a missing form repeatedId counts
-                            // as 0. So when both sides lack it, as in -1 against 0, this block is
-                            // skipped.
-                            if (fieldid == jfieldid && repeadtedId == jrepeadtedId)
+                            // Fields 15077 and 16042 take this exact-match block, which needs both
+                            // FieldId and RepeatedId to agree. A missing RepeatedId counts as 0 on
+                            // either side.
+                            if (fieldid == jfieldid && repeadtedId == jrepeadtedId && (fieldid == 15077 || fieldid == 16042))
                             {
                                 SimpleField updateSimpleField = new SimpleField();
                                 if (Convert.ToString(temp["DeviceProperties"][i]["FieldType"]) != null)
@@ -480,7 +481,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                             }
                             
                             // The block below runs for every SettingsData entry whose FieldId
-                            // matches, whatever its repeatedId. Fields 15077 and 16042 are sent
+                            // and repeatedId match. Fields 15077 and 16042 are sent
                             // only through the exact-match block above, and continue moves on to
                             // the next SettingsData entry.
                             if (fieldid == 15077)
@@ -491,7 +492,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                             {
                                 continue;
                             }
-                            else
+                            else if (repeadtedId == jrepeadtedId)
                             {
                                 SimpleField updateSimpleField = new SimpleField();
                                 if (Convert.ToString(temp["DeviceProperties"][i]["FieldType"]) != null)
