@@ -8,10 +8,10 @@ namespace UspStandardWeb.BusinessLayers.Utility
     {
 
         /// <summary>
-        /// Copied once, when this class is first used, from the session's "CurrentResource"
-        /// dictionary. Later session changes are not seen. Keys match regardless of case.
+        /// Copied on each use from the current session's "CurrentResource"
+        /// dictionary. Keys match regardless of case.
         /// </summary>
-        static Dictionary<string, string> resources = new Dictionary<string, string>((Dictionary<string, string>)HttpContext.Current.Session["CurrentResource"], StringComparer.OrdinalIgnoreCase);
+        static Dictionary<string, string> resources { get { return new Dictionary<string, string>((Dictionary<string, string>)HttpContext.Current.Session["CurrentResource"], StringComparer.OrdinalIgnoreCase); } }
 
         /// <summary>
         /// Spaces are stripped before lookup, so "Save File" finds "SaveFile". A missing key, a
