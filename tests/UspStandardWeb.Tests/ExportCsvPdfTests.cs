@@ -97,6 +97,13 @@ namespace UspStandardWeb.Tests
             // Interval -99 is N/A; a 0,0 position and no satellites are NA; real -99 is empty, STEL -99 is NA.
             Assert.StartsWith(",ASSIGNED TO,Jo Smith,START TIME,2026-11-03 08:00,DURATION,08:00:00,RECORDS,1,INTERVAL,N/A,", rows[3]);
             Assert.Equal("2026-11-03 08:01:00,Low Alarm,NA,,NA,,NA,,11.2,12,,0.5,0.4,NA,Low Alarm", rows[17]);
+
+            // Another maker's device whose first sensor, O2, has no TWA or STEL columns.
+            string session = Session.Replace("'ProductName':'BW Ultra','ModelName':'BW Ultra'", "'ProductName':'MultiRAE','ModelName':'MultiRAE'");
+            string log = Log.Replace("'SensorSummary':[{", "'SensorSummary':[{'SensorCommonInfo':{'SensorName':'O2','UnitName':'%Vol'},'AlarmStatus':'Normal','AverageReading':'20.9',"
+                + "'MaximumReading':'21','RealTimeReading':'20.8','MinimumReading':'20.1'},{");
+            rows = Download(browser, Call(browser, "ExportCsvOfHistory", new JObject { { "InfoCsv", session }, { "LogCsv", log } }.ToString()));
+            Assert.Equal("2026-11-03 08:01:00,Low Alarm,NA,,NA,,NA,,20.9,21,20.8,20.1,Normal,,11.2,12,,0.5,0.4,NA,Low Alarm", rows[17]);
         }
 
         [Fact]
@@ -201,7 +208,7 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
-        public void CsvExportsRefuseAMissingLocaleOrCsrfHeaderAndAUsedGuid()
+        public void CsvExportsTakeNoLocaleWhereItIsOptionalAndRefuseAMissingCsrfHeaderOrAUsedGuid()
         {
             Browser browser = SignIn();
             var exports = new Dictionary<string, string>
@@ -213,7 +220,7 @@ namespace UspStandardWeb.Tests
             };
             foreach (var export in exports)
             {
-                Assert.Equal(999999, (int)Call(browser, export.Key, export.Value, locale: null)["ErrorCode"]);
+                Assert.Equal(export.Key == "ExportCsvOfAllday" ? 999999 : 0, (int)Call(browser, export.Key, export.Value, locale: null)["ErrorCode"]);
                 Assert.Equal(999999, (int)Call(browser, export.Key, export.Value, ajax: false)["ErrorCode"]);
                 // The guid those calls carried is still unused; a successful call spends it.
                 JObject again = JObject.Parse(export.Value);

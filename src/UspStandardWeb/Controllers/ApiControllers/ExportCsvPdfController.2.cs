@@ -33,8 +33,11 @@ namespace UspStandardWeb.Controllers.ApiControllers
             {
                 // The save step passes this culture as FormatProvider, so it decides how values
                 // are formatted in the CSV. It must be set before saving.
-                Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                if (userLocale != null)
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
+                    Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                }
 
                 JObject jsonObj = JObject.Parse(data);
 
@@ -556,6 +559,8 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                         {
                                             worksheet.Cells[indexVal, K + j + 4 + spaceVal].Value = sensorNameUnitVal + " - " + LanguageHelper.GetValue("Status"); ;
                                             worksheet.Cells[indexVal + i + 1, K + j + 4 + spaceVal].Value = (LanguageHelper.GetValue(alarm));
+
+                                            spaceVal = spaceVal + 5;
 
                                         }
                                         else if (!sensorNameVal.Trim().ToLower().Equals("gamma"))
