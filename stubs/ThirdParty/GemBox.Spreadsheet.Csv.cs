@@ -1,4 +1,4 @@
-// Stand-in for GemBox.Spreadsheet's CSV support (CsvType, CsvSaveOptions, reading and writing):
+// Stand-in for GemBox.Spreadsheet's CSV support (CsvType, CsvSaveOptions, CsvLoadOptions, reading and writing):
 // real CSV with the separator and culture the caller gives.
 using System;
 using System.Globalization;
@@ -23,6 +23,16 @@ namespace GemBox.Spreadsheet
 
         /// <summary>Formats numbers and dates in the file. Unset, the invariant culture is used.</summary>
         public IFormatProvider FormatProvider { get; set; }
+
+        internal char Separator { get; private set; }
+    }
+
+    public sealed class CsvLoadOptions
+    {
+        public CsvLoadOptions(CsvType type)
+        {
+            Separator = type == CsvType.SemicolonDelimited ? ';' : ',';
+        }
 
         internal char Separator { get; private set; }
     }
@@ -77,14 +87,15 @@ namespace GemBox.Spreadsheet
         }
 
         /// <summary>
-        /// One worksheet, every non-empty field a text cell at its row and column. The separator is
-        /// the one of ';' and ',' that appears outside quotes; if both or neither do, it is ';' when
-        /// the current culture's list separator is ';' and ',' otherwise (as the export code chooses).
+        /// One worksheet, every non-empty field a text cell at its row and column. With no separator
+        /// given, it is the one of ';' and ',' that appears outside quotes; if both or neither do, it
+        /// is ';' when the current culture's list separator is ';' and ',' otherwise (as the export
+        /// code chooses).
         /// </summary>
-        internal static ExcelFile Load(string path)
+        internal static ExcelFile Load(string path, char? given)
         {
             string text = File.ReadAllText(path);
-            char separator = DetectSeparator(text);
+            char separator = given ?? DetectSeparator(text);
 
             var file = new ExcelFile();
             var sheet = file.Worksheets.Add(Path.GetFileNameWithoutExtension(path));

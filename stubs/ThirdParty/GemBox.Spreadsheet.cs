@@ -30,7 +30,13 @@ namespace GemBox.Spreadsheet
         /// <summary>Loads a CSV file into a workbook with one worksheet; every value loads as text.</summary>
         public static ExcelFile Load(string path)
         {
-            return CsvFormat.Load(path);
+            return CsvFormat.Load(path, null);
+        }
+
+        /// <summary>Loads a CSV file with the separator of <paramref name="options"/>.</summary>
+        public static ExcelFile Load(string path, CsvLoadOptions options)
+        {
+            return CsvFormat.Load(path, options.Separator);
         }
 
         /// <summary>Writes the first worksheet to <paramref name="path"/> as CSV.</summary>

@@ -99,7 +99,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                             {
                                 // Appending needs the file from an earlier call. If it is missing,
                                 // Load throws and the inner catch returns ErrorCode 1.
-                                ExcelFile _excelFileappend = ExcelFile.Load(filePath);
+                                ExcelFile _excelFileappend = ExcelFile.Load(filePath, new CsvLoadOptions(ListSeperatorByLocale()));
                                 _worksheet = _excelFileappend.Worksheets[0];
                                 CellRange used = _worksheet.GetUsedCellRange(true);
                                 // With no used range, nothing is added and the file is saved back
