@@ -408,6 +408,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 {
                                     ws.Cells[s, Index + k + 4 + ikk].Value = (sensornamewithunit + " - " + LanguageHelper.GetValue("Status"));
                                     ws.Cells[s + j + 1, Index + k + 4 + ikk].Value = LanguageHelper.GetValue(strSensorAlarmStatus);
+                                    ikk = ikk + 5;
                                 }
                                 else if (!sensorname.Trim().ToLower().Equals("gamma"))
                                 {
