@@ -34,12 +34,14 @@ namespace UspStandardWeb.Controllers.ApiControllers
             JObject csvData = null;
             try
             {
-                // userLocale defaults to null, and new CultureInfo(null) throws, so a call without
-                // a locale ends in the outer catch and returns ErrorCode 999999. The culture set
-                // here is also read at save time through CultureInfo.CurrentCulture, so it has to
-                // be set before the file is written.
-                Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
-                Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                // userLocale defaults to null, and a call without a locale keeps the thread's
+                // culture. The culture set here is also read at save time through
+                // CultureInfo.CurrentCulture, so it has to be set before the file is written.
+                if (userLocale != null)
+                {
+                    Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
+                    Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                }
                 csvData = JObject.Parse(data);
                 // The token field holds JSON text, not an object, so it is parsed a second time.
                 JObject jtoken = JObject.Parse(Convert.ToString(csvData["token"]));
@@ -66,7 +68,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 // Read before any token check. If ExportBumpCsvData is missing, this line throws
                 // and the outer catch answers. When there is no Dockstation the name is empty,
                 // which never contains "microdock".
-                string assignedDockName = csvData["ExportBumpCsvData"]["Dockstation"] != null ? Convert.ToString(csvData["ExportBumpCsvData"]["Dockstation"]["ProductName"]) : "";
+                string assignedDockName = csvData["ExportBumpCsvData"]["Dockstation"] is JObject ? Convert.ToString(csvData["ExportBumpCsvData"]["Dockstation"]["ProductName"]) : "";
                 if (token == sessionId && clientToken == csrfguid)
                 {
                     if (Request.IsAjaxRequest() && sessionCsrfToken == AuthHeaderAjax)
@@ -497,6 +499,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                     // GasBottles must be a JSON array. A missing key gives "", and
                                     // the parse throws into the inner catch.
                                     JArray BottleData = JArray.Parse(Convert.ToString(exportCsvData["GasBottles"]));
+                                    int gasRows = 0;
                                     row += 2;                                   
                                     // With no bottles, a single header row plus an NA row is still
                                     // written, so the certificate shows the inlet section as
@@ -537,27 +540,27 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (usedInlet == usedinlets || usedInlet == null || usedInlet == "")
                                             {
                                                 BumpTestSheet.Cells[row, 5].Value = LanguageHelper.GetValue("INLET INFORMATION");
-                                                // The inlet cell is indexed by bottle position, so
-                                                // bottle 0 goes on row + 1, bottle 1 on row + 2, and
-                                                // so on.
-                                                BumpTestSheet.Cells[row + 1 + gb, 6].Value = BottleData[gb]["TestGasInlet"];
+                                                // Bottle 0 goes on row + 1, and each later bottle
+                                                // on the row after the previous bottle's last gas.
+                                                BumpTestSheet.Cells[row + 1 + gb + gasRows, 6].Value = BottleData[gb]["TestGasInlet"];
                                                 if (selectedProduct != productType)
                                                 {
                                                     BumpTestSheet.Cells[row, 6].Value = LanguageHelper.GetValue("INLET");
                                                     BumpTestSheet.Cells[row, 7].Value = LanguageHelper.GetValue("LOT NO");
-                                                    BumpTestSheet.Cells[row + 1 + gb, 7].Value = LanguageHelper.GetValue(Convert.ToString(BottleData[gb]["GasBottleLotNumber"]));
+                                                    BumpTestSheet.Cells[row + 1 + gb + gasRows, 7].Value = LanguageHelper.GetValue(Convert.ToString(BottleData[gb]["GasBottleLotNumber"]));
                                                     BumpTestSheet.Cells[row, 8].Value = LanguageHelper.GetValue("EXPIRATION DATE");
-                                                    BumpTestSheet.Cells[row + 1 + gb, 8].Value = LanguageHelper.GetValue(Convert.ToString(BottleData[gb]["_GasBottleExpirationDate"]));
+                                                    BumpTestSheet.Cells[row + 1 + gb + gasRows, 8].Value = LanguageHelper.GetValue(Convert.ToString(BottleData[gb]["_GasBottleExpirationDate"]));
                                                     JArray GasNameData = JArray.Parse(Convert.ToString(exportCsvData["GasBottles"][gb]["Gases"]));
                                                     for (int gn = 0; gn < GasNameData.Count; gn++)
                                                     {
                                                         BumpTestSheet.Cells[row, 9].Value = LanguageHelper.GetValue("GAS");
-                                                        BumpTestSheet.Cells[row + 1 + gb + gn, 9].Value = LanguageHelper.GetValue(Convert.ToString(GasNameData[gn]["GasName"] + " " + GasNameData[gn]["GasUnit"]));
+                                                        BumpTestSheet.Cells[row + 1 + gb + gasRows + gn, 9].Value = LanguageHelper.GetValue(Convert.ToString(GasNameData[gn]["GasName"] + " " + GasNameData[gn]["GasUnit"]));
                                                         BumpTestSheet.Cells[row, 10].Value = LanguageHelper.GetValue("GasConcentration");
-                                                        BumpTestSheet.Cells[row + 1 + gb + gn, 10].Value = LanguageHelper.GetValue(Convert.ToString(GasNameData[gn]["GasConcentration"]));
+                                                        BumpTestSheet.Cells[row + 1 + gb + gasRows + gn, 10].Value = LanguageHelper.GetValue(Convert.ToString(GasNameData[gn]["GasConcentration"]));
 
                                                     }
 
+                                                    gasRows += Math.Max(GasNameData.Count - 1, 0);
                                                 }
                                                 else
                                                 {
@@ -582,9 +585,10 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             }
                                         }
                                     }
-                                    // After all bottles, row moves by the bottle count plus 2
-                                    // more, leaving a gap before the sensor section.
-                                    row = row + BottleData.Count + 2;
+                                    // After all bottles, row moves by the bottle count, the
+                                    // extra gas rows and 2 more, leaving a gap before the sensor
+                                    // section.
+                                    row = row + BottleData.Count + gasRows + 2;
 
                                 }
                             }
