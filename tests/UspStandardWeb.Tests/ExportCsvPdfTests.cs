@@ -66,9 +66,9 @@ namespace UspStandardWeb.Tests
             return new JObject(on.Select(f => new JProperty(f, true))).ToString();
         }
 
-        private static string TestData(string field, string[] filters, string productType = "1")
+        private static string TestData(string field, string[] filters, string productType = "1", string test = Test)
         {
-            return new JObject { { "productType", productType }, { field, JObject.Parse(Test) }, { "InstrumentTested", Instrument }, { "Filtercontent", Filters(filters) } }.ToString();
+            return new JObject { { "productType", productType }, { field, JObject.Parse(test) }, { "InstrumentTested", Instrument }, { "Filtercontent", Filters(filters) } }.ToString();
         }
 
         private static List<string> Download(Browser browser, JObject answer, string contentType = "Text/csv")
@@ -161,17 +161,22 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
-        public void CalibrationCsvGivesASensorWithoutAZeroReadingAnNARow()
+        public void CalibrationCsvGivesASensorWithoutAZeroReadingAnNARowAndEachReadingTheRowOfItsSensor()
         {
             Browser browser = SignIn();
+            // H2S's span reading comes before its zero reading.
+            string test = Test.Replace("'SensorRaw':[{'SensorTestDataType':'3'", "'SensorRaw':[{'SensorTestDataType':'2','TestGasInlet':'2','GasConcentration':'25'},{'SensorTestDataType':'3'");
 
-            List<string> rows = Download(browser, Call(browser, "ExportCsvOfCalibration", TestData("ExportCalCsvData", new[] { "Detailed", "ZeroCalibration" })));
+            List<string> rows = Download(browser, Call(browser, "ExportCsvOfCalibration", TestData("ExportCalCsvData", new[] { "Detailed", "ZeroCalibration", "SpanCalibration" }, test: test)));
 
             int zero = Row(rows, "ZERO CALIBRATION RESULTS");
             Assert.Equal(8, zero);
             Assert.Equal("ZERO CALIBRATION RESULTS,SENSORS ENABLED,GAS INLET,RESULT,CONCENTRATION,LOWER TEST,HIGHER TEST,AFTER CALIBRATION", rows[zero]);
             Assert.Equal(",H2S ppm,1,Pass,0,5,NA,0.1", rows[zero + 1]);
             Assert.Equal(",O2 %Vol,NA,NA,NA,NA,NA,NA", rows[zero + 2]);
+            int span = Row(rows, "SPAN CALIBRATION RESULTS");
+            Assert.Equal(",H2S ppm,2,Pass,25,5,NA,NA", rows[span + 1]);
+            Assert.Equal(",O2 %Vol,1,N/A,NA,NA,NA,NA", rows[span + 2]);
         }
 
         [Fact]

@@ -29,11 +29,14 @@ namespace UspStandardWeb.Controllers.ApiControllers
         {
             try
             {
-                // userLocale must name a culture. The default null, or an unknown name, throws
-                // here and the outer catch returns 999999. Both cultures stay on this request
-                // thread, and the save step formats numbers and dates with CurrentCulture.
-                Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(userLocale);
-                Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(userLocale);
+                // userLocale, when given, must name a culture. An unknown name throws here and the
+                // outer catch returns 999999. Both cultures stay on this request thread, and the
+                // save step formats numbers and dates with CurrentCulture.
+                if (userLocale != null)
+                {
+                    Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(userLocale);
+                    Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo(userLocale);
+                }
                 JObject msg = JObject.Parse(data);
                 // Converting to text and parsing again accepts the token either as a nested object
                 // or as a JSON-encoded string. Every section parsed below uses the same pattern.
@@ -62,7 +65,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 // This indexes ExportCalCsvData directly, so it must arrive as a JSON object. When
                 // the Dockstation key exists it must be an object too. A string or JSON null in
                 // either place throws before the session checks and returns 999999.
-                string DSEName = msg["ExportCalCsvData"]["Dockstation"] != null ? System.Convert.ToString(msg["ExportCalCsvData"]["Dockstation"]["ProductName"]) : "";
+                string DSEName = msg["ExportCalCsvData"]["Dockstation"] is JObject ? System.Convert.ToString(msg["ExportCalCsvData"]["Dockstation"]["ProductName"]) : "";
 
                 // All four checks must pass: the session id, an unconsumed guid, an
                 // X-Requested-With header marking an AJAX call, and the X-Csrf-Token header
@@ -541,6 +544,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 // absent key throws on parse and the export returns ErrorCode 1.
                                 JArray inletArray = JArray.Parse(System.Convert.ToString(csvData["GasBottles"]));
                                 rowOffset += 2;
+                                int gasExtraRows = 0;
                                 // With no bottles a single NA row is written. BW uses three
                                 // columns (inlet, gas, concentration); the others use five, adding
                                 // lot number and expiration date.
@@ -586,7 +590,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (uInlet == usedinlets || uInlet == null || uInlet == "")
                                             {
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("INLET INFORMATION"); ;
-                                                ws.Cells[rowOffset + 1 + inletrow, 6].Value = inletArray[inletrow]["TestGasInlet"];
+                                                ws.Cells[rowOffset + 1 + inletrow + gasExtraRows, 6].Value = inletArray[inletrow]["TestGasInlet"];
                                                 if (productTypeValue == BW)
                                                 {
                                                     // Gases are re-read from csvData using the same
@@ -615,44 +619,49 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                                 else
                                                 {
                                                     // For the other products the heading row stays
-                                                    // fixed. Bottle n goes on row rowOffset + 1 + n, and
-                                                    // its gases are indexed down from that row.
+                                                    // fixed. Each bottle goes on the row after the previous
+                                                    // bottle's last gas, and its gases are indexed down
+                                                    // from that row.
                                                     ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("INLET");
                                                     ws.Cells[rowOffset, 7].Value = LanguageHelper.GetValue("LOT NO");
-                                                    ws.Cells[rowOffset + 1 + inletrow, 7].Value = LanguageHelper.GetValue(System.Convert.ToString(inletArray[inletrow]["GasBottleLotNumber"]));
+                                                    ws.Cells[rowOffset + 1 + inletrow + gasExtraRows, 7].Value = LanguageHelper.GetValue(System.Convert.ToString(inletArray[inletrow]["GasBottleLotNumber"]));
 
                                                     ws.Cells[rowOffset, 8].Value = LanguageHelper.GetValue("EXPIRATION DATE");
-                                                    ws.Cells[rowOffset + 1 + inletrow, 8].Value = LanguageHelper.GetValue(System.Convert.ToString(inletArray[inletrow]["_GasBottleExpirationDate"]));
+                                                    ws.Cells[rowOffset + 1 + inletrow + gasExtraRows, 8].Value = LanguageHelper.GetValue(System.Convert.ToString(inletArray[inletrow]["_GasBottleExpirationDate"]));
 
                                                     JArray gEval = JArray.Parse(System.Convert.ToString(csvData["GasBottles"][inletrow]["Gases"]));
                                                     for (int igasCount = 0; igasCount < gEval.Count; igasCount++)
                                                     {
                                                         ws.Cells[rowOffset, 9].Value = LanguageHelper.GetValue("GAS");
-                                                        ws.Cells[rowOffset + 1 + inletrow + igasCount, 9].Value = System.Convert.ToString(gEval[igasCount]["GasName"]) + " " + LanguageHelper.GetValue(System.Convert.ToString(gEval[igasCount]["GasUnit"]));
+                                                        ws.Cells[rowOffset + 1 + inletrow + gasExtraRows + igasCount, 9].Value = System.Convert.ToString(gEval[igasCount]["GasName"]) + " " + LanguageHelper.GetValue(System.Convert.ToString(gEval[igasCount]["GasUnit"]));
 
                                                         ws.Cells[rowOffset, 10].Value = LanguageHelper.GetValue("GasConcentration");
-                                                        ws.Cells[rowOffset + 1 + inletrow + igasCount, 10].Value = LanguageHelper.GetValue(System.Convert.ToString(gEval[igasCount]["GasConcentration"]));
+                                                        ws.Cells[rowOffset + 1 + inletrow + gasExtraRows + igasCount, 10].Value = LanguageHelper.GetValue(System.Convert.ToString(gEval[igasCount]["GasConcentration"]));
                                                     }
+                                                    gasExtraRows += Math.Max(gEval.Count - 1, 0);
                                                 }
                                             }
                                         }
                                     }
                                 }
-                                // The cursor then skips one row per bottle plus two. Example: BW
-                                // with two bottles of two gases each, starting at row 10, leaves
-                                // the loop at 16 and continues at 16 + 2 + 2 = 20.
-                                rowOffset = rowOffset + inletArray.Count + 2;
+                                // The cursor then skips one row per bottle, plus any extra non-BW
+                                // gas rows, plus two. Example: BW with two bottles of two gases
+                                // each, starting at row 10, leaves the loop at 16 and continues at
+                                // 16 + 2 + 2 = 20.
+                                rowOffset = rowOffset + inletArray.Count + gasExtraRows + 2;
                             }
                             // calibration tracks, for each sensor, whether a row has been written
                             // for the current test type. It starts from naCheckPoint and becomes
                             // true once a matching SensorRaw entry is written. While it is still
                             // false, the filler loop writes one NA row and then sets it.
                             var calibration = false;
-                            // Fresh air results exist only for RAE. This section does not move the
-                            // cursor first: its heading goes on the current rowOffset, and the
-                            // zero section advances past it.
+                            // Fresh air results exist only for RAE. Without inlets the cursor first
+                            // moves two rows, below the detailed results; otherwise its heading
+                            // goes on the current rowOffset. The zero section advances past it.
                             if (fresh == "True" && productTypeValue == RAE)
                             {
+                                if (inlet != "True")
+                                    rowOffset += 2;
                                 for (int frah = 0; frah < sensorSummary.Count; frah++)  // For Fresh Air
                                 {
                                     calibration = false;
@@ -665,9 +674,8 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                     ws.Cells[rowOffset + 1 + frah, 1].Value = System.Convert.ToString(sensorSummary[frah]["SensorCommonInfo"]["SensorName"]) + " " + System.Convert.ToString(sensorSummary[frah]["SensorCommonInfo"]["UnitName"]);
                                     JArray frahSensorArray = JArray.Parse(System.Convert.ToString(sensorSummary[frah]["SensorRaw"]));
                                     // Entries with SensorTestDataType "1" are the fresh air
-                                    // readings. Their row is rowOffset + 1 + sensor index + entry
-                                    // index, so sensor 1 with its match at entry 2 goes on
-                                    // rowOffset + 4.
+                                    // readings, written on the sensor's own row, so sensor 1 goes
+                                    // on rowOffset + 2 whatever its entry's index.
                                     calibration = naCheckPoint(frahSensorArray, "1"); //For Fresh Air
                                     for (int frahSen = 0; frahSen < frahSensorArray.Count; frahSen++)
                                     {
@@ -676,53 +684,52 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
                                             if (frahSensorArray[frahSen]["TestGasInlet"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["TestGasInlet"]));
+                                                ws.Cells[rowOffset + 1 + frah, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["TestGasInlet"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 2].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                             if (frahSensorArray[frahSen]["_SensorTestResult"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["_SensorTestResult"]));
+                                                ws.Cells[rowOffset + 1 + frah, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["_SensorTestResult"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 3].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
                                             if (frahSensorArray[frahSen]["GasConcentration"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["GasConcentration"]));
+                                                ws.Cells[rowOffset + 1 + frah, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(frahSensorArray[frahSen]["GasConcentration"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 4].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                            ws.Cells[rowOffset + 1 + frah + frahSen, 5].Value = LanguageHelper.GetValue("NA");
+                                            ws.Cells[rowOffset + 1 + frah, 5].Value = LanguageHelper.GetValue("NA");
                                             // Before and after readings start as NA and are
                                             // replaced only by non-empty text.
                                             string _beforecalibration = System.Convert.ToString(frahSensorArray[frahSen]["BeforeTestReading"]);
                                             if (_beforecalibration != null && _beforecalibration != "")
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 5].Value = LanguageHelper.GetValue(_beforecalibration);
+                                                ws.Cells[rowOffset + 1 + frah, 5].Value = LanguageHelper.GetValue(_beforecalibration);
                                             }
                                             ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                            ws.Cells[rowOffset + 1 + frah + frahSen, 6].Value = LanguageHelper.GetValue("NA");
+                                            ws.Cells[rowOffset + 1 + frah, 6].Value = LanguageHelper.GetValue("NA");
                                             string _aftercalibration = System.Convert.ToString(frahSensorArray[frahSen]["AfterTestReading"]);
                                             if (_aftercalibration != null && _aftercalibration != "")
                                             {
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 6].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                ws.Cells[rowOffset + 1 + frah, 6].Value = LanguageHelper.GetValue(_aftercalibration);
                                             }
                                             calibration = true;
                                         }
                                     }
                                     // Filler rule: when no type "1" entry was written, one NA row
-                                    // is placed at the index of the first other entry. Setting
-                                    // calibration then stops any further filler rows for this
-                                    // sensor.
+                                    // is placed on the sensor's row. Setting calibration then
+                                    // stops any further filler rows for this sensor.
                                     for (int frahSen = 0; frahSen < frahSensorArray.Count; frahSen++) // For fresh Air N/A Results
                                     {
                                         if (System.Convert.ToString(frahSensorArray[frahSen]["SensorTestDataType"]) != "1")
@@ -730,15 +737,15 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (!calibration)
                                             {
                                                 ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 2].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 3].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 4].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 5].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + frah + frahSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + frah, 6].Value = LanguageHelper.GetValue("NA");
                                                 calibration = true;
                                             }
                                         }
@@ -778,8 +785,8 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                     // test columns.
                                     JArray zeroSetPoint = JArray.Parse(System.Convert.ToString(sensorSummary[zero1]["SensorSetPoint"]));
                                     JArray zeroSensorArray = JArray.Parse(System.Convert.ToString(sensorSummary[zero1]["SensorRaw"]));
-                                    // Zero readings are the SensorRaw entries of type "3", with
-                                    // the same row and filler rules as fresh air.
+                                    // Zero readings are the SensorRaw entries of type "3", written
+                                    // on the sensor's own row, with the same filler rule as fresh air.
                                     calibration = naCheckPoint(zeroSensorArray, "3"); //For Zero
                                     for (int zeroSen = 0; zeroSen < zeroSensorArray.Count; zeroSen++)
                                     {
@@ -788,29 +795,29 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
                                             if (zeroSensorArray[zeroSen]["TestGasInlet"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 2].Value = zeroSensorArray[zeroSen]["TestGasInlet"];
+                                                ws.Cells[rowOffset + 1 + zero1, 2].Value = zeroSensorArray[zeroSen]["TestGasInlet"];
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 2].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                             if (zeroSensorArray[zeroSen]["_SensorTestResult"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(zeroSensorArray[zeroSen]["_SensorTestResult"]));
+                                                ws.Cells[rowOffset + 1 + zero1, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(zeroSensorArray[zeroSen]["_SensorTestResult"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 3].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
                                             if (zeroSensorArray[zeroSen]["GasConcentration"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(zeroSensorArray[zeroSen]["GasConcentration"]));
+                                                ws.Cells[rowOffset + 1 + zero1, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(zeroSensorArray[zeroSen]["GasConcentration"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 4].Value = LanguageHelper.GetValue("NA");
                                             }
                                             // Non-BW shows the before and after readings in
                                             // columns 5 and 6. BW shows the set points looked up
@@ -819,18 +826,18 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (productTypeValue != BW)
                                             {
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 5].Value = LanguageHelper.GetValue("NA");
                                                 string _beforecalibration = System.Convert.ToString(zeroSensorArray[zeroSen]["BeforeTestReading"]);
                                                 if (_beforecalibration != null && _beforecalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = LanguageHelper.GetValue(_beforecalibration);
+                                                    ws.Cells[rowOffset + 1 + zero1, 5].Value = LanguageHelper.GetValue(_beforecalibration);
                                                 }
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 6].Value = LanguageHelper.GetValue("NA");
                                                 string _aftercalibration = System.Convert.ToString(zeroSensorArray[zeroSen]["AfterTestReading"]);
                                                 if (_aftercalibration != null && _aftercalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                    ws.Cells[rowOffset + 1 + zero1, 6].Value = LanguageHelper.GetValue(_aftercalibration);
                                                 }
                                             }
                                             else
@@ -840,28 +847,28 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                                 // set point array; an empty array gives NA.
                                                 if (zeroSetPoint.Count > 0)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
+                                                    ws.Cells[rowOffset + 1 + zero1, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + zero1, 5].Value = LanguageHelper.GetValue("NA");
                                                 }
 
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("HIGHER TEST");
                                                 if (zeroSetPoint.Count > 0)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
+                                                    ws.Cells[rowOffset + 1 + zero1, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + zero1, 6].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 ws.Cells[rowOffset, 7].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 7].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 7].Value = LanguageHelper.GetValue("NA");
                                                 string _aftercalibration = System.Convert.ToString(zeroSensorArray[zeroSen]["AfterTestReading"]);
                                                 if (_aftercalibration != null && _aftercalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 7].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                    ws.Cells[rowOffset + 1 + zero1, 7].Value = LanguageHelper.GetValue(_aftercalibration);
                                                 }
                                             }
                                             calibration = true;
@@ -878,45 +885,45 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (!calibration)
                                             {
                                                 ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 2].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 3].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
-                                                ws.Cells[rowOffset + 1 + zero1 + zeroSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + zero1, 4].Value = LanguageHelper.GetValue("NA");
                                                 if (productTypeValue != BW)
                                                 {
                                                     ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + zero1, 5].Value = LanguageHelper.GetValue("NA");
                                                     ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + zero1, 6].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 else
                                                 {
                                                     ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("LOWER TEST");
                                                     if (zeroSetPoint.Count > 0)
                                                     {
-                                                        ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
+                                                        ws.Cells[rowOffset + 1 + zero1, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
                                                     }
                                                     else
                                                     {
-                                                        ws.Cells[rowOffset + 1 + zero1 + zeroSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                        ws.Cells[rowOffset + 1 + zero1, 5].Value = LanguageHelper.GetValue("NA");
                                                     }
 
                                                     ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("HIGHER TEST");
                                                     if (zeroSetPoint.Count > 0)
                                                     {
-                                                        ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
+                                                        ws.Cells[rowOffset + 1 + zero1, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
                                                     }
                                                     else
                                                     {
-                                                        ws.Cells[rowOffset + 1 + zero1 + zeroSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                        ws.Cells[rowOffset + 1 + zero1, 6].Value = LanguageHelper.GetValue("NA");
                                                     }
                                                     ws.Cells[rowOffset, 7].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + zero1 + zeroSen, 7].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + zero1, 7].Value = LanguageHelper.GetValue("NA");
                                                     string _aftercalibration = System.Convert.ToString(zeroSensorArray[zeroSen]["AfterTestReading"]);
                                                     if (_aftercalibration != null && _aftercalibration != "")
                                                     {
-                                                        ws.Cells[rowOffset + 1 + zero1 + zeroSen, 7].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                        ws.Cells[rowOffset + 1 + zero1, 7].Value = LanguageHelper.GetValue(_aftercalibration);
                                                     }
                                                 }
                                                 calibration = true;
@@ -994,20 +1001,20 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
                                             if (spanSensorArray[spanSen]["TestGasInlet"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["TestGasInlet"]));
+                                                ws.Cells[rowOffset + 1 + span1, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["TestGasInlet"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 2].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
                                             if (spanSensorArray[spanSen]["GasConcentration"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["GasConcentration"]));
+                                                ws.Cells[rowOffset + 1 + span1, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["GasConcentration"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 4].Value = LanguageHelper.GetValue("NA");
                                             }
                                             // For non-BW the result comes from each SensorRaw
                                             // entry. For BW it comes from the sensor's overall
@@ -1018,25 +1025,25 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                                 if (spanSensorArray[spanSen]["_SensorTestResult"] != null)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["_SensorTestResult"]));
+                                                    ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(spanSensorArray[spanSen]["_SensorTestResult"]));
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 5].Value = LanguageHelper.GetValue("NA");
                                                 string _beforecalibration = System.Convert.ToString(spanSensorArray[spanSen]["BeforeTestReading"]);
                                                 if (_beforecalibration != null && _beforecalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = LanguageHelper.GetValue(_beforecalibration);
+                                                    ws.Cells[rowOffset + 1 + span1, 5].Value = LanguageHelper.GetValue(_beforecalibration);
                                                 }
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 6].Value = LanguageHelper.GetValue("NA");
                                                 string _aftercalibration = System.Convert.ToString(spanSensorArray[spanSen]["AfterTestReading"]);
                                                 if (_aftercalibration != null && _aftercalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                    ws.Cells[rowOffset + 1 + span1, 6].Value = LanguageHelper.GetValue(_aftercalibration);
                                                 }
                                             }
                                             else
@@ -1044,37 +1051,37 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                                 if (sensorSummary[span1]["TestResult"] != null)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(sensorSummary[span1]["TestResult"]));
+                                                    ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(sensorSummary[span1]["TestResult"]));
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("LOWER TEST");
                                                 if (zeroSetPoint.Count > 0)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
+                                                    ws.Cells[rowOffset + 1 + span1, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 5].Value = LanguageHelper.GetValue("NA");
                                                 }
 
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("HIGHER TEST");
                                                 if (zeroSetPoint.Count > 0)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
+                                                    ws.Cells[rowOffset + 1 + span1, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
                                                 }
                                                 else
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 6].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 ws.Cells[rowOffset, 7].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 7].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 7].Value = LanguageHelper.GetValue("NA");
                                                 string _aftercalibration = System.Convert.ToString(spanSensorArray[spanSen]["AfterTestReading"]);
                                                 if (_aftercalibration != null && _aftercalibration != "")
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 7].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                    ws.Cells[rowOffset + 1 + span1, 7].Value = LanguageHelper.GetValue(_aftercalibration);
                                                 }
                                             }
                                             calibration = true;
@@ -1087,52 +1094,52 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (!calibration)
                                             {
                                                 ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 2].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                                 // The RESULT heading is written for both product
                                                 // families, and the value cell is filled per product
                                                 // below.
                                                 ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
-                                                ws.Cells[rowOffset + 1 + span1 + spanSen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span1, 4].Value = LanguageHelper.GetValue("NA");
                                                 if (productTypeValue != BW)
                                                 {
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue("NA");
                                                     ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 5].Value = LanguageHelper.GetValue("NA");
                                                     ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 6].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 else
                                                 {
                                                     if (sensorSummary[span1]["TestResult"] != null)
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(sensorSummary[span1]["TestResult"]));
+                                                        ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(sensorSummary[span1]["TestResult"]));
                                                     }
                                                     else
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 3].Value = LanguageHelper.GetValue("NA");
+                                                        ws.Cells[rowOffset + 1 + span1, 3].Value = LanguageHelper.GetValue("NA");
                                                     }
                                                     ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("LOWER TEST");
                                                     if (zeroSetPoint.Count > 0)
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
+                                                        ws.Cells[rowOffset + 1 + span1, 5].Value = checkAlarmreading(zeroSetPoint, "20103");
                                                     }
                                                     else
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 5].Value = LanguageHelper.GetValue("NA");
+                                                        ws.Cells[rowOffset + 1 + span1, 5].Value = LanguageHelper.GetValue("NA");
                                                     }
 
                                                     ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("HIGHER TEST");
                                                     if (zeroSetPoint.Count > 0)
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
+                                                        ws.Cells[rowOffset + 1 + span1, 6].Value = checkAlarmreading(zeroSetPoint, "20104");
                                                     }
                                                     else
                                                     {
-                                                        ws.Cells[rowOffset + 1 + span1 + spanSen, 6].Value = LanguageHelper.GetValue("NA");
+                                                        ws.Cells[rowOffset + 1 + span1, 6].Value = LanguageHelper.GetValue("NA");
                                                     }
                                                     ws.Cells[rowOffset, 7].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                    ws.Cells[rowOffset + 1 + span1 + spanSen, 7].Value = LanguageHelper.GetValue("NA");
+                                                    ws.Cells[rowOffset + 1 + span1, 7].Value = LanguageHelper.GetValue("NA");
                                                 }
                                                 calibration = true;
                                             }
@@ -1211,43 +1218,43 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
                                             if (span2SensorArray[span2Sen]["TestGasInlet"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["TestGasInlet"]));
+                                                ws.Cells[rowOffset + 1 + span2h, 2].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["TestGasInlet"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 2].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
                                             if (span2SensorArray[span2Sen]["_SensorTestResult"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["_SensorTestResult"]));
+                                                ws.Cells[rowOffset + 1 + span2h, 3].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["_SensorTestResult"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 3].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
                                             if (span2SensorArray[span2Sen]["GasConcentration"] != null)
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["GasConcentration"]));
+                                                ws.Cells[rowOffset + 1 + span2h, 4].Value = LanguageHelper.GetValue(System.Convert.ToString(span2SensorArray[span2Sen]["GasConcentration"]));
                                             }
                                             else
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 4].Value = LanguageHelper.GetValue("NA");
                                             }
                                             ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                            ws.Cells[rowOffset + 1 + span2h + span2Sen, 5].Value = LanguageHelper.GetValue("NA");
+                                            ws.Cells[rowOffset + 1 + span2h, 5].Value = LanguageHelper.GetValue("NA");
                                             string _beforecalibration = System.Convert.ToString(span2SensorArray[span2Sen]["BeforeTestReading"]);
                                             if (_beforecalibration != null && _beforecalibration != "")
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 5].Value = LanguageHelper.GetValue(_beforecalibration);
+                                                ws.Cells[rowOffset + 1 + span2h, 5].Value = LanguageHelper.GetValue(_beforecalibration);
                                             }
                                             ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                            ws.Cells[rowOffset + 1 + span2h + span2Sen, 6].Value = LanguageHelper.GetValue("NA");
+                                            ws.Cells[rowOffset + 1 + span2h, 6].Value = LanguageHelper.GetValue("NA");
                                             string _aftercalibration = System.Convert.ToString(span2SensorArray[span2Sen]["AfterTestReading"]);
                                             if (_aftercalibration != null && _aftercalibration != "")
                                             {
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 6].Value = LanguageHelper.GetValue(_aftercalibration);
+                                                ws.Cells[rowOffset + 1 + span2h, 6].Value = LanguageHelper.GetValue(_aftercalibration);
                                             }
                                             calibration = true;
                                         }
@@ -1259,15 +1266,15 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             if (!calibration)
                                             {
                                                 ws.Cells[rowOffset, 2].Value = LanguageHelper.GetValue("GAS INLET");
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 2].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 2].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 3].Value = LanguageHelper.GetValue("RESULT");
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 3].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 3].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 4].Value = LanguageHelper.GetValue("CONCENTRATION");
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 4].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 4].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 5].Value = LanguageHelper.GetValue("BEFORE CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 5].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 5].Value = LanguageHelper.GetValue("NA");
                                                 ws.Cells[rowOffset, 6].Value = LanguageHelper.GetValue("AFTER CALIBRATION");
-                                                ws.Cells[rowOffset + 1 + span2h + span2Sen, 6].Value = LanguageHelper.GetValue("NA");
+                                                ws.Cells[rowOffset + 1 + span2h, 6].Value = LanguageHelper.GetValue("NA");
                                                 calibration = true;
                                             }
                                         }
