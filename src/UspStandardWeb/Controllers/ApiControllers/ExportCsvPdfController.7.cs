@@ -35,6 +35,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 filename = filename.Substring(0, index);
             }
 
+            if (!USPConstants.USPConstants.SupportedReportTypes.Any(x => Path.Trim().EndsWith(x)))
+            {
+                Response.StatusCode = 404;
+                return;
+            }
+
             byte[] bts = System.IO.File.ReadAllBytes(Path);
             HttpResponse response = System.Web.HttpContext.Current.Response;
             response.Clear();
