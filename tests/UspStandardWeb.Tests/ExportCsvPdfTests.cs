@@ -240,9 +240,11 @@ namespace UspStandardWeb.Tests
         public void BumpTestAndCalibrationPagesDownloadAsPdfOfTheConfiguredPageSize()
         {
             Browser browser = SignIn();
+            // A test made without a docking station.
+            string test = Test.Replace("{'currentDate'", "{'Dockstation':null,'currentDate'");
             foreach (var export in new[] { "ExportPdfOfBumpTest", "ExportPdfOfCalibration" })
             {
-                JObject answer = Call(browser, export, TestData("ExportBumpPdfData", new[] { "Summary", "Instrument", "Sensor", "Alarmsettingchkbox" }), "en", "locale");
+                JObject answer = Call(browser, export, TestData("ExportBumpPdfData", new[] { "Summary", "Instrument", "Sensor", "Alarmsettingchkbox" }, test: test), "en", "locale");
                 Assert.Equal(0, (int)answer["ErrorCode"]);
 
                 WebResponse pdf = browser.Open("/ExportCsvPdf/PdfDownload?Path=" + answer["Path"]);

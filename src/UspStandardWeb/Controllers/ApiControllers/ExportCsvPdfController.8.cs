@@ -136,7 +136,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                         // This reads the same ExportBumpPdfData object as bumpData, straight from
                         // the request. It is empty when there is no Dockstation or no ProductName,
                         // and then BW output takes the second heading in the check below.
-                        string docstationInfo = dataObject["ExportBumpPdfData"]["Dockstation"] != null ? Convert.ToString(dataObject["ExportBumpPdfData"]["Dockstation"]["ProductName"]) : "";
+                        string docstationInfo = dataObject["ExportBumpPdfData"]["Dockstation"] is JObject ? Convert.ToString(dataObject["ExportBumpPdfData"]["Dockstation"]["ProductName"]) : "";
                         Random random = new Random();
                         // _SensorSummary is parsed even when neither the sensor section nor the
                         // alarm section is chosen. It must be present, and an empty array is
