@@ -35,7 +35,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 String guid = (String)Session[reqGuid];
                 var headerToken = Request.Headers.GetValues("X-Csrf-Token").FirstOrDefault();
                 var sessionKey = Convert.ToString(Session["SessionHeaderAjax"]);
-                string dockstationProductName = obj["ExportBumpPdfData"]["Dockstation"] != null ? Convert.ToString(obj["ExportBumpPdfData"]["Dockstation"]["ProductName"]) : "";
+                string dockstationProductName = obj["ExportBumpPdfData"]["Dockstation"] is JObject ? Convert.ToString(obj["ExportBumpPdfData"]["Dockstation"]["ProductName"]) : "";
                 var sessionToken = System.Web.HttpContext.Current.Session.SessionID;
                 var UserLocale = (string)HttpContext.Application["UserLocale"];
                 if (csrftoken == sessionToken && reqGuid == guid && Request.IsAjaxRequest() && sessionKey == headerToken)
@@ -715,7 +715,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                                                         strbumptest += "<div>";
                                                         strbumptest += "<div class='inlet_gas_names'>";
-                                                        strbumptest += "<div class='bump_test_certificate_gas_name wordwrap'>" + Convert.ToString(gas[gassCount]["GasName"] + " " + gas[gassCount]["GasUnit"]) + "</div>";
+                                                        strbumptest += "<div class='bump_test_certificate_gas_name wordwrap'>" + HttpUtility.HtmlEncode(Convert.ToString(gas[gassCount]["GasName"] + " " + gas[gassCount]["GasUnit"])) + "</div>";
                                                         strbumptest += "</div>";
                                                         strbumptest += "<div class='inlet_gas_concentration'>";
                                                         strbumptest += " <div class='bump_test_certificate_gas_name wordwrap'>" + LanguageHelper.GetValue(Convert.ToString(gas[gassCount]["GasConcentration"])) + "</div>";
@@ -731,7 +731,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                                     {
                                                         strbumptest += "<div>";
                                                         strbumptest += "<div class='inlet_gas_names'>";
-                                                        strbumptest += "<div class='bump_test_certificate_gas_name wordwrap'>" + Convert.ToString(gas[gassCount]["GasName"]) + "</div>";
+                                                        strbumptest += "<div class='bump_test_certificate_gas_name wordwrap'>" + HttpUtility.HtmlEncode(Convert.ToString(gas[gassCount]["GasName"])) + "</div>";
                                                         strbumptest += "</div>";
                                                         strbumptest += "<div class='inlet_gas_concentration'>";
                                                         strbumptest += " <div class='bump_test_certificate_gas_name wordwrap'>" + LanguageHelper.GetValue(Convert.ToString(gas[gassCount]["GasConcentration"])) + "</div>";
@@ -777,7 +777,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 for (int sensorCount = 0; sensorCount < sensorSummary.Count; sensorCount++)
                                 {
                                     strbumptest += "<div class='full space_top'>";
-                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                     strbumptest += "<div class='white_border'></div>";
                                     JArray sensorRawDataList = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorRaw"]));
                                     isallna = naCheckPoint(sensorRawDataList, "1");
@@ -933,7 +933,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 {
                                     JArray setPointvalue = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorSetPoint"]));
                                     strbumptest += "<div class='full space_top'>";
-                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                     strbumptest += "<div class='white_border'></div>";
                                     JArray sensorRawDataList = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorRaw"]));
                                     isallna = naCheckPoint(sensorRawDataList, "3");
@@ -1109,7 +1109,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 {
                                     JArray setPointvalue = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorSetPoint"]));
                                     strbumptest += "<div class='full space_top'>";
-                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                     strbumptest += "<div class='white_border'></div>";
                                     JArray sensorRawDataList = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorRaw"]));
                                     isallna = naCheckPoint(sensorRawDataList, "2");
@@ -1300,7 +1300,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 for (int sensorCount = 0; sensorCount < sensorSummary.Count; sensorCount++)
                                 {
                                     strbumptest += "<div class='full space_top'>";
-                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                    strbumptest += string.Format("<div class='{0}'>", calibration_value_first_heading) + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                     strbumptest += "<div class='white_border'></div>";
                                     JArray sensorRawDataList = JArray.Parse(Convert.ToString(sensorSummary[sensorCount]["SensorRaw"]));
                                     isallna = naCheckPoint(sensorRawDataList, "4");
@@ -1417,7 +1417,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 strbumptest += "<div class='full space_row'>";
                                 strbumptest += " <div class='bump_test_certificate_section'>";
                                 strbumptest += string.Format("<div class='{0}'>{1}</div>", bump_test_certificate_section_heading, LanguageHelper.GetValue("SENSOR INSTALLED"));
-                                strbumptest += string.Format("<div class='{0}'>", bump_test_certificate_section_value) + Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                strbumptest += string.Format("<div class='{0}'>", bump_test_certificate_section_value) + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[sensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                 if (productType1 == productType)
                                 {
                                     strbumptest += string.Format("<div class='{0} space_top'>{1}</div>", bump_test_certificate_section_heading, LanguageHelper.GetValue("STEL PERIOD"));
@@ -1499,7 +1499,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 JArray _SensorPointValue = JArray.Parse(Convert.ToString(sensorSummary[SensorCount]["SensorSetPoint"]));
                                 string _TestResult = Convert.ToString(sensorSummary[SensorCount]["TestResult"]);
                                 strbumptest += "<div class='full bump_test_certificate_grid_data'>";
-                                strbumptest += "<div class='bump_test_certificate_grid_data_value'>" + Convert.ToString(sensorSummary[SensorCount]["SensorCommonInfo"]["SensorName"]) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[SensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
+                                strbumptest += "<div class='bump_test_certificate_grid_data_value'>" + HttpUtility.HtmlEncode(Convert.ToString(sensorSummary[SensorCount]["SensorCommonInfo"]["SensorName"])) + " " + LanguageHelper.GetValue(Convert.ToString(sensorSummary[SensorCount]["SensorCommonInfo"]["UnitName"])) + "</div>";
                                 strbumptest += "<div>";
                                 strbumptest += "<div class='white_border'></div>";
                                 strbumptest += "<div class='bump_test_certificate_grid_data_value'>" + checkAlarmreading(_SensorPointValue, "16031") + "</div>";
