@@ -471,6 +471,7 @@ namespace UspStandardWeb.Tests
 
             string minutes = guest.Post("/Login/CheckLock", new Dictionary<string, string> { { "checklockjson", check("weblock1").ToString() } }).Body;
             Assert.True(double.Parse(minutes.Substring(0, minutes.IndexOf("Token:"))) < 15);
+            guest.Guid = minutes.Substring(minutes.IndexOf("Token:") + 6);
             string never = guest.Post("/Login/CheckLock", new Dictionary<string, string> { { "checklockjson", check("weblock2").ToString() } }).Body;
             Assert.True(double.Parse(never.Substring(0, never.IndexOf("Token:"))) > 15);
             Assert.Equal("", guest.Post("/Login/CheckLock", new Dictionary<string, string> { { "checklockjson", check("weblock1").ToString() } }, ajax: false).Body);
@@ -488,8 +489,11 @@ namespace UspStandardWeb.Tests
             var mail = app.AppService.Store.Outbox.Last();
             Assert.Equal("u_mail@example.com", mail.To);
             Assert.True((bool)SignIn(Guest(), "u_mail", mail.Password)["ActivationCode"]);
-            string when = guest.Post("/Login/timeCheck", new Dictionary<string, string> { { "timeCheckjson", new JObject { { "UserId", "u_mail" }, { "token", guest.Token } }.ToString() } }).Body;
+            Func<string> timeCheck = () => guest.Post("/Login/timeCheck", new Dictionary<string, string> { { "timeCheckjson", new JObject { { "UserId", "u_mail" }, { "token", guest.Token } }.ToString() } }).Body;
+            string when = timeCheck();
             Assert.True(DateTime.Now - DateTime.Parse(when.Substring(0, when.IndexOf("Token:"))) < TimeSpan.FromMinutes(1));
+            guest.Guid = when.Substring(when.IndexOf("Token:") + 6);
+            Assert.StartsWith(when.Substring(0, when.IndexOf("Token:")), timeCheck());
 
             Assert.Equal(106, (int)guest.Post("/Login/SendMail", new Dictionary<string, string> { { "sendmailjson", "{\"UserId\":\"u_mail\",\"Email\":\"other@example.com\"}" } }).Json["ErrorCode"]);
             Assert.Equal(101, (int)guest.Post("/Login/SendMail", new Dictionary<string, string> { { "sendmailjson", "{\"UserId\":\"nobody\",\"Email\":\"x@example.com\"}" } }).Json["ErrorCode"]);

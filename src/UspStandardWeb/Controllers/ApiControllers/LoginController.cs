@@ -96,7 +96,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                 response.Add("UserRoleId", userrole);
                                 Session["UserRoleId"] = userrole;
                                 //Check not internal only having role
-                                if (!(userrole.IndexOf("4") != -1 && anu.Count == 1))
+                                if (!(userrole == "4" && anu.Count == 1))
                                 {
                                     //Check Account Locked and Account Inactive
                                     if (!(System.Convert.ToBoolean(response["ActivationCode"])) && !(System.Convert.ToString(response["UserStatus"]).Equals("2")) && System.Convert.ToInt32(response["AvailableDays"]) >= 0)
@@ -224,7 +224,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                     {
 
                         String Guid = System.Convert.ToString(System.Guid.NewGuid());
-                        Session[guID] = guID;
+                        Session[Guid] = Guid;
                         timeCheckString = timeCheckString + "Token:" + Guid;
                         return timeCheckString;
                     }
@@ -303,8 +303,8 @@ namespace UspStandardWeb.Controllers.ApiControllers
                         if (result != null)
                         {
                             String Guid = System.Convert.ToString(System.Guid.NewGuid());
-                            Session.Remove(acctoken);
-                            Session[guID] = guID;
+                            Session.Remove(guID);
+                            Session[Guid] = Guid;
                             result = result + "Token:" + Guid;
                             return result;
                         }
