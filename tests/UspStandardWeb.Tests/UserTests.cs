@@ -398,7 +398,7 @@ namespace UspStandardWeb.Tests
 
         private static JToken Import(Browser admin, string path)
         {
-            return admin.Open("/User/ImportUsers?filePath=" + Uri.EscapeDataString(path)).Json;
+            return admin.Open("/User/ImportUsers?filePath=" + Uri.EscapeDataString(path), ajax: true).Json;
         }
 
         private static int ImportStatusWhenDone(Browser admin)

@@ -198,11 +198,11 @@ namespace UspStandardWeb.Tests
 
         /// <summary>
         /// Opens a page, following redirects; when it carries the token pair, keeps it for the next
-        /// AJAX call.
+        /// AJAX call. With ajax, it is a GET as the page's script makes it.
         /// </summary>
-        public WebResponse Open(string path)
+        public WebResponse Open(string path, bool ajax = false)
         {
-            WebResponse response = Send("GET", path, null, false);
+            WebResponse response = Send("GET", path, null, ajax);
             string location;
             if (response.Status == 302 && response.Headers.TryGetValue("Location", out location))
             {
@@ -240,10 +240,16 @@ namespace UspStandardWeb.Tests
         public WebResponse Post(string path, IDictionary<string, string> form, bool ajax = true, string csrf = null)
         {
             string body = string.Join("&", form.Select(p => HttpUtility.UrlEncode(p.Key) + "=" + HttpUtility.UrlEncode(p.Value)));
-            return Send("POST", path, body, ajax, csrf);
+            return Send("POST", path, Encoding.UTF8.GetBytes(body), ajax, csrf);
         }
 
-        private WebResponse Send(string method, string path, string body, bool ajax, string csrf = null)
+        /// <summary>Posts a multipart form as the page's file upload does.</summary>
+        public WebResponse Upload(string path, string boundary, byte[] body)
+        {
+            return Send("POST", path, body, true, null, "multipart/form-data; boundary=" + boundary);
+        }
+
+        private WebResponse Send(string method, string path, byte[] bytes, bool ajax, string csrf = null, string contentType = "application/x-www-form-urlencoded")
         {
             string query = "";
             int q = path.IndexOf('?');
@@ -262,11 +268,9 @@ namespace UspStandardWeb.Tests
                 headers.Add(new[] { "X-Requested-With", "XMLHttpRequest" });
                 headers.Add(new[] { "X-Csrf-Token", csrf ?? CsrfHeader ?? "" });
             }
-            byte[] bytes = null;
-            if (body != null)
+            if (bytes != null)
             {
-                bytes = Encoding.UTF8.GetBytes(body);
-                headers.Add(new[] { "Content-Type", "application/x-www-form-urlencoded" });
+                headers.Add(new[] { "Content-Type", contentType });
                 headers.Add(new[] { "Content-Length", bytes.Length.ToString() });
             }
             WebResponse response = web.Send(method, path, query, headers.ToArray(), bytes);

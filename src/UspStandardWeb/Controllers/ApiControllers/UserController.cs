@@ -423,10 +423,6 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 string guid = "";
                 string requestGuid = "";
                 JObject parsedObject = JObject.Parse(data);
-                if (Convert.ToBoolean(parsedObject["Continue"]))
-                {
-                    Session["User"] = Convert.ToString(parsedObject["UserId"]);
-                }
                 if (parsedObject["token"] == null)
                 {
                     guid = "";
@@ -449,6 +445,10 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                 if (requestSessionToken == serverSessionToken && requestGuid == guid && Request.IsAjaxRequest())
                 {
+                    if (Convert.ToBoolean(parsedObject["Continue"]))
+                    {
+                        Session["User"] = Convert.ToString(parsedObject["UserId"]);
+                    }
                     WebRole1.BusinessLayers.UserHandler.GetUserApi userHandler = new WebRole1.BusinessLayers.UserHandler.GetUserApi();
                     JObject userData = userHandler.GetUser(user);
                     if (userData != null)
@@ -1652,6 +1652,12 @@ namespace UspStandardWeb.Controllers.ApiControllers
             JObject result = new JObject();
             try
             {
+                string clientToken = Request.Headers.GetValues("X-Csrf-Token").FirstOrDefault();
+                string _SessionHeaderAjax = Convert.ToString(Session["SessionHeaderAjax"]);
+                if (string.IsNullOrEmpty(_SessionHeaderAjax) || !Request.IsAjaxRequest() || _SessionHeaderAjax != clientToken)
+                {
+                    return null;
+                }
                 UspStandardWeb.BusinessLayers.UserHandler.ImportUserHandler obj = new UspStandardWeb.BusinessLayers.UserHandler.ImportUserHandler();
                 com.honeywell.usp.message.models.common.CommonResponse response = obj.ImportUser(@filePath);
                 if (response == null)
