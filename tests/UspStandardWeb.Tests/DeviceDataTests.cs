@@ -133,6 +133,9 @@ namespace UspStandardWeb.Tests
         public void SyncDateTimeIsQueuedAndItsStatusCheckReportsItDone()
         {
             var sync = new JObject { { "SerialNumber", "SL0001" }, { "ProductId", 1001 }, { "ProductName", "BW Solo" }, { "ProductType", 1 }, { "ModelName", "BW Solo" }, { "Action", "manual" }, { "datetime", 1797000000 } };
+            // UL0001 is not docked, so its sync stays queued.
+            var undocked = new JObject { { "SerialNumber", "UL0001" }, { "ProductId", 1002 }, { "ProductName", "BW Ultra" }, { "ProductType", 6 }, { "ModelName", "BW Ultra" }, { "Action", "manual" }, { "datetime", 1797000000 } };
+            string queued = (string)Call("/Utility/SyncDateTime", "syncDateTimeJson", undocked)["syncdatetimeToken"];
             string id = (string)Call("/Utility/SyncDateTime", "syncDateTimeJson", sync)["syncdatetimeToken"];
 
             JToken done = Call("/Utility/Checkprocesssyncdatetime", "x", "")["SyncDatetime"].Single(s => (string)s["MessageGuid"] == id);
@@ -140,6 +143,7 @@ namespace UspStandardWeb.Tests
             Assert.True((bool)done["Finished"]);
             Assert.Equal("1797000000", (string)done["datetime"]);
             Assert.Equal("SYNC_DATE_TIME done on SL0001", (string)done["Result"]);
+            Assert.Equal(queued, (string)Call("/Utility/Checkprocesssyncdatetime", "x", "")["SyncDatetime"].Single()["MessageGuid"]);
         }
 
         [Fact]

@@ -336,9 +336,8 @@ namespace UspStandardWeb.Tests
             string name = "upload-" + boundary + ".ezcfg";
             byte[] body = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Disposition: form-data; name=\"file\"; filename=\"" + name + "\"\r\n"
                 + "Content-Type: application/octet-stream\r\n\r\nconfig\r\n--" + boundary + "--\r\n");
-            var headers = new[] { new[] { "Host", "127.0.0.1" }, new[] { "Content-Type", "multipart/form-data; boundary=" + boundary }, new[] { "Content-Length", body.Length.ToString() } };
 
-            JToken answer = app.Web.Send("POST", "/Utility/UploadFileToFog", "", headers, body).Json;
+            JToken answer = browser.Upload("/Utility/UploadFileToFog", boundary, body).Json;
 
             string path = (string)answer["FilePath"];
             Assert.Equal(0, (int)answer["ErrorCode"]);

@@ -369,14 +369,8 @@ namespace UspStandardWeb.Controllers.ApiControllers
                                             JObject abortDownloadResponseJsonObj = JObject.Parse(JsonConvert.SerializeObject(abortDownloadResponseObj));
                                             if (abortDownloadResponseObj.ErrorCode == 0)
                                             {
-                                                if (k != (array.Length - 1))
-                                                {
-                                                    SessionFirmwareKey += array[k] + ",";
-                                                }
-                                                else
-                                                {
-                                                    SessionFirmwareKey = SessionFirmwareKey + array[k];
-                                                }
+                                                SessionFirmwareKey = string.Join(",", array.Where((entry, index) => index != k));
+                                                Session["FirmwareDownload"] = SessionFirmwareKey != "" ? SessionFirmwareKey : null;
                                             }
                                             return abortDownloadResponseJsonObj;
                                         }
@@ -495,7 +489,9 @@ namespace UspStandardWeb.Controllers.ApiControllers
             try
             {
                 JObject pages = new JObject();
-                if (Request.Files.Count > 0)
+                string AjaxHeaderValue = Request.Headers["X-Csrf-Token"];
+                string SessionHeader = Convert.ToString(Session["SessionHeaderAjax"]);
+                if (Request.Files.Count > 0 && SessionHeader == AjaxHeaderValue)
                 {
                     try
                     {
@@ -813,7 +809,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 {
                     if (Session["datetimesync"] != null)
                     {
-                        string[] array = Convert.ToString(Session["datetimesync"]).Split(',');
+                        string[] array = Convert.ToString(Session["datetimesync"]).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                         string Syncdatetimedata = Session["Syncdatetime"].ToString();
                         for (int i = 0; i < array.Length; i++)
                         {
@@ -1146,6 +1142,10 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 {
                     return JObject.Parse("{\"ErrorCode\":999999}");
                 }
+            }
+            else
+            {
+                return null;
             }
 
             DownloadDataFromDirectory downloadData = new DownloadDataFromDirectory();
