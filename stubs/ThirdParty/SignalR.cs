@@ -1,7 +1,7 @@
 // Stand-in for Microsoft.AspNet.SignalR (not served here in a form this app can bind to): Hub with
-// Clients.All, and a plain HTTP call path instead of the SignalR wire protocol. A POST to
-// /signalr/send (see Owin.OwinStartupModule) names a hub, a method and a JSON array of arguments;
-// HubDispatcher runs the method on a new hub and answers with what it sent to Clients.All.
+// Clients.All and Clients.Caller, and a plain HTTP call path instead of the SignalR wire protocol. A
+// POST to /signalr/send (see Owin.OwinStartupModule) names a hub, a method and a JSON array of
+// arguments; HubDispatcher runs the method on a new hub and answers with what it sent to its clients.
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -36,6 +36,12 @@ namespace Microsoft.AspNet.SignalR.Hubs
 
         /// <summary>Every call made on it (Clients.All.someMethod(args)) is recorded.</summary>
         public dynamic All
+        {
+            get { return all; }
+        }
+
+        /// <summary>The HTTP caller is the one connection, so its calls are recorded with All's.</summary>
+        public dynamic Caller
         {
             get { return all; }
         }
@@ -81,8 +87,9 @@ namespace Microsoft.AspNet.SignalR.Hubs
         /// Finds the hub class (by name, any case, among loaded types deriving from Hub) and its
         /// public method (by name, any case, taking as many parameters as <paramref name="argsJson"/>
         /// has items), converts the arguments with Newtonsoft.Json, runs the method on a new hub and
-        /// answers 200 with the JSON array of calls made on Clients.All. Unknown hub or method: 404.
-        /// Arguments that are not a JSON array or do not convert: 400. The method throws: 500.
+        /// answers 200 with the JSON array of calls made on Clients.All and Clients.Caller. Unknown hub
+        /// or method: 404. Arguments that are not a JSON array or do not convert: 400. The method
+        /// throws: 500.
         /// </summary>
         public static HubResponse Dispatch(string hubName, string methodName, string argsJson)
         {

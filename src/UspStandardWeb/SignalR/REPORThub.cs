@@ -46,7 +46,7 @@ namespace UspStandardWeb.SignalR
                         objreq.Add("ErrorCode", "2");
                         objreq.Add("ReportType", ReportType);
                         objreq.Add("DataResponse", "Unsupported Report");
-                        Clients.All.broadcastMessage(objreq);
+                        Clients.Caller.broadcastMessage(objreq);
                         break;
                 }
                 requestlist[i].Remove();
@@ -139,7 +139,8 @@ namespace UspStandardWeb.SignalR
                 resObj.Add("ReportHeading", ReportHeading);
                 resObj.Add("ReportHeaderLogo", ReportHeaderLogo);
 
-                Clients.All.broadcastMessage(resObj);
+                Clients.Caller.broadcastMessage(resObj);
+                return;
             }
 
             if (getSummaryOfEvents.Count > 0)
@@ -190,7 +191,7 @@ namespace UspStandardWeb.SignalR
                                 resObj.Add("sessionsummary", reportParse["SessionSummary"]);
                                 resObj.Add("calibrationbumptest_data", reportParse["CalibrationBumpTest_Data"]);
                                 resObj.Add("DataResponse", RecordData);
-                                Clients.All.broadcastMessage(resObj);
+                                Clients.Caller.broadcastMessage(resObj);
                             }
                         }
                         else
@@ -208,7 +209,7 @@ namespace UspStandardWeb.SignalR
                             resObj.Add("calibrationbumptest_data", reportParse["CalibrationBumpTest_Data"]);
                             resObj.Add("DataResponse", RecordData);
 
-                            Clients.All.broadcastMessage(resObj);
+                            Clients.Caller.broadcastMessage(resObj);
                         }
 
                     }
@@ -217,7 +218,7 @@ namespace UspStandardWeb.SignalR
                         logger.Info("getSessionsOfEvents Exception: " + ex.Message);
                         JObject errRes = JObject.Parse("{\"ErrorCode\":999999}");
 
-                        Clients.All.broadcastMessage(errRes);
+                        Clients.Caller.broadcastMessage(errRes);
                     }
                 }
 
@@ -239,7 +240,7 @@ namespace UspStandardWeb.SignalR
                 resObj.Add("sessionsummary", report["SessionSummary"]);
                 resObj.Add("calibrationbumptest_data", report["CalibrationBumpTest_Data"]);
                 resObj.Add("DataResponse", RecordData);
-                Clients.All.broadcastMessage(resObj);
+                Clients.Caller.broadcastMessage(resObj);
             }
         }
         #endregion
@@ -267,7 +268,7 @@ namespace UspStandardWeb.SignalR
                 byteRes.Add("ReportType", report["reportType"]);
                 byteRes.Add("DataResponse", responseObj);
 
-                Clients.All.broadcastMessage(byteRes);
+                Clients.Caller.broadcastMessage(byteRes);
             }
             catch (Exception ex)
             {
@@ -275,7 +276,7 @@ namespace UspStandardWeb.SignalR
                 byteResError.Add("ErrorCode", "1");
                 byteResError.Add("ReportType", report["reportType"]);
                 byteResError.Add("DataResponse", "Internal Server Error");
-                Clients.All.broadcastMessage(byteResError);
+                Clients.Caller.broadcastMessage(byteResError);
             }
         }
 
@@ -323,7 +324,7 @@ namespace UspStandardWeb.SignalR
                 byteRes.Add("EndTime", EndTime.ToString());
                 byteRes.Add("DataResponse", JObject.Parse(JsonConvert.SerializeObject(responseObj)));
 
-                Clients.All.broadcastMessage(byteRes);
+                Clients.Caller.broadcastMessage(byteRes);
             }
             catch (Exception ecp)
             {
@@ -333,7 +334,7 @@ namespace UspStandardWeb.SignalR
                 byteResError.Add("StartTime", StartTime.ToString());
                 byteResError.Add("EndTime", EndTime.ToString());
                 byteResError.Add("DataResponse", "Internal Server Error");
-                Clients.All.broadcastMessage(byteResError);
+                Clients.Caller.broadcastMessage(byteResError);
             }
         }
     }
