@@ -241,7 +241,7 @@ namespace WebApplication.Utilities
            where T : class
            where R : class
         {
-            System.IO.File.AppendAllText(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler SEndMessage");
+            TryAppendLog(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler SEndMessage");
             ServicePointManager.ServerCertificateValidationCallback = (se, cert, chain, sslerror) =>
             {
                 return true;
@@ -281,7 +281,7 @@ namespace WebApplication.Utilities
                     streamWriter.Flush();
                     streamWriter.Close();
                 }
-                System.IO.File.AppendAllText(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler about to call web");
+                TryAppendLog(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler about to call web");
                 using (var httpResponse = httpWebRequest.GetResponse() as HttpWebResponse)
                 {
                     //Validate httpResponse if not null
@@ -313,13 +313,27 @@ namespace WebApplication.Utilities
             }
             catch (Exception ex)
             {
-                System.IO.File.AppendAllText(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler ex"+ ex.Message+ex.StackTrace);
+                TryAppendLog(@"C:\ProgramData\ExampleVendor\SafetySuite\DeviceConfigurator\log\userimport.txt", "Web ImportUserHandler ex"+ ex.Message+ex.StackTrace);
                 Console.ForegroundColor = ConsoleColor.Green;
                 ApplicationLogger.Instance.LogEntry(LogLevel.All,ex, "Exception Message: " + ex.Message);
                 Console.WriteLine(ex.Message);
                 Console.ResetColor();
             }
             return default(R);
+        }
+
+        private static void TryAppendLog(string path, string text)
+        {
+            try
+            {
+                System.IO.File.AppendAllText(path, text);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
+            }
         }
 
         public static USPMessage CreateUSPMessage<T>(T instance, Guid messageGuid, Guid? correlationGuid = null)
