@@ -30,7 +30,7 @@ namespace WebRole1.BusinessLayers.UserHandler
         {
           // The picture bytes are decoded as UTF-8 text. Json.NET would write a byte array as
           // base64 of those bytes, so replacing the member sends the text itself.
-          string base64 = Encoding.UTF8.GetString(res.User.UserProfile.Picture);
+          string base64 = res.User.UserProfile.Picture != null ? Encoding.UTF8.GetString(res.User.UserProfile.Picture) : null;
           JObject result = JObject.Parse(JsonConvert.SerializeObject(res));
           result["User"]["UserProfile"]["Picture"] = base64;
           return result;
