@@ -64,10 +64,13 @@ namespace UspStandardWeb.Controllers.ApiControllers
                     {"Duration", LanguageHelper.GetValue("DURATIONSECS").ToUpper()}
                 };
                 // The culture set here drives the date and time text, DateTime.Now.ToString(), the
-                // list separator and the CSV format provider. A null userLocale makes CultureInfo
-                // throw, and the catch below then returns null.
-                System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
-                System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                // list separator and the CSV format provider. A null userLocale keeps the thread's
+                // culture.
+                if (userLocale != null)
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo(userLocale);
+                    System.Threading.Thread.CurrentThread.CurrentUICulture = new CultureInfo(userLocale);
+                }
 
                 JObject obj1 = JObject.Parse(data);
                 var reportType = obj1["ReportType"].ToString();
