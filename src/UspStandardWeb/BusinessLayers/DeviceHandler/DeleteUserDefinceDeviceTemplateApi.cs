@@ -40,7 +40,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // A null response and a thrown exception both end in null, so callers cannot tell
                 // a failed send from an empty answer. Only exceptions are logged.
                 if (objResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(objResponse));
             }
             catch (Exception ex)
             {

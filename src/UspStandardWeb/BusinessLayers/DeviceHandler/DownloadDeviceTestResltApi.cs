@@ -48,7 +48,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
 
                 if (objFirmwareResponse != null)
                 {
-                    JObject jObject = (JObject)JObject.Parse(JsonConvert.SerializeObject(objFirmwareResponse));
+                    JObject jObject = JObject.Parse(JsonConvert.SerializeObject(objFirmwareResponse));
                     // The same Guid passed to SendMessage is returned under this key. JObject.Add
                     // throws if the response already has that property, which ends in null.
                     jObject.Add("DownloadTestResultToken", uniqueId);

@@ -35,7 +35,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
 
                 if (objGetDatabaseUsedStatusResponse != null)
                 {
-                    JObject jObject = (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetDatabaseUsedStatusResponse));
+                    JObject jObject = JObject.Parse(JsonConvert.SerializeObject(objGetDatabaseUsedStatusResponse));
                     // Adding fails if the serialized response already has a
                     // GetDatabaseUsedStatusToken property. The exception is logged and null is
                     // returned.

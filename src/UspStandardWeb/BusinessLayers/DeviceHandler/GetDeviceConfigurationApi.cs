@@ -46,7 +46,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 GetDeviceConfigurationResponse objGetDeviceConfigurationResponse = ApiPost.SendMessage<GetDeviceConfiguration, GetDeviceConfigurationResponse>(objGetDeviceConfiguration);
                 if (objGetDeviceConfigurationResponse != null)
                 {
-                    JObject deviceConfig = (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
+                    JObject deviceConfig = JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
                     // Modules are cached in session only when a dock configuration came back, its
                     // product name contains "microdock" in any letter case, and it has at least
                     // one module. Otherwise the session entry keeps whatever it held before. A
@@ -84,7 +84,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 GetDeviceConfigurationResponse objGetDeviceConfigurationResponse = ApiPost.SendMessage<GetDeviceConfigurationFromFile, GetDeviceConfigurationResponse>(getDeviceConfigurationFromFile);
                 if (objGetDeviceConfigurationResponse != null)
                 {
-                    JObject deviceConfig = (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
+                    JObject deviceConfig = JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
                     // The same microdock session rule as in GetDeviceConfigResult applies. Both
                     // methods write the same "modules" key, so whichever ran last wins.
                     if (objGetDeviceConfigurationResponse.DockStationConfigInfo != null && objGetDeviceConfigurationResponse.DockStationConfigInfo.DeviceCommonInfo.ProductName.ToLower().Contains("microdock") &&
@@ -115,7 +115,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Returns the backend's path answer as JSON without touching session state.
                 GetDeviceConfigurationFromFilePathResponse getDeviceConfigurationFromFilePathResponse = ApiPost.SendMessage<GetDeviceConfigurationFromFilePath, GetDeviceConfigurationFromFilePathResponse>(getDeviceConfigurationFromFilePath);
                 if (getDeviceConfigurationFromFilePathResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(getDeviceConfigurationFromFilePathResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(getDeviceConfigurationFromFilePathResponse));
             }
             catch (Exception ex)
             {

@@ -41,7 +41,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Null means no response or a logged exception, including one caused by a null
                 // model.
                 if (objGetDeviceConfigurationResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetDeviceConfigurationResponse));
             }
             catch (Exception ex)
             {

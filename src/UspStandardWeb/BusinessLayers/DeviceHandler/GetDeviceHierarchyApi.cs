@@ -49,7 +49,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
 
                 if (objGetDeviceHierarchyResponse != null)
                 {
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetDeviceHierarchyResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetDeviceHierarchyResponse));
                 }
             }
             catch (Exception ex)

@@ -37,7 +37,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Returns null both when no response arrives and, after logging, when sending or
                 // serializing throws. The id itself is not checked here.
                 if (objGetUserDefinedDeviceTemplateResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetUserDefinedDeviceTemplateResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetUserDefinedDeviceTemplateResponse));
             }
             catch (Exception ex)
             {

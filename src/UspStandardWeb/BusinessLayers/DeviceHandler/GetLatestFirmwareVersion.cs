@@ -41,7 +41,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Null means either no answer or a logged exception.
                 if (objGetNonRegisterDevice != null)
                 {
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetNonRegisterDevice));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetNonRegisterDevice));
                 }
             }
             catch (Exception ex)

@@ -34,7 +34,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // full response object is returned as JSON using JsonConvert's default settings.
                 if (objGetNonRegisterDevice != null)
                 {
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetNonRegisterDevice));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetNonRegisterDevice));
                 }
             }
             catch (Exception ex)

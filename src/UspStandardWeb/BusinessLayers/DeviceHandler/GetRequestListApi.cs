@@ -34,7 +34,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Returns null when nothing comes back or when an exception was logged, and
                 // callers cannot tell which happened.
                 if (getRequestListResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(getRequestListResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(getRequestListResponse));
             }
             catch (Exception ex)
             {

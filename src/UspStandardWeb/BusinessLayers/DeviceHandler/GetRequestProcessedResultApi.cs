@@ -36,7 +36,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 GetRequestProcessedResultResponse checkFirmwareUpdateResponse = ApiPost.SendMessage<GetRequestProcessedResult, GetRequestProcessedResultResponse>(objGetRequestProcessedResult);
                 // Null covers both no response and a logged exception.
                 if (checkFirmwareUpdateResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(checkFirmwareUpdateResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(checkFirmwareUpdateResponse));
             }
             catch (Exception ex)
             {

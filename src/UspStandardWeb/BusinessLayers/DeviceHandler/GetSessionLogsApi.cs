@@ -51,7 +51,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // Null covers both no response and a logged exception, such as one caused by a
                 // null model.
                 if (objGetSessionLogsResponse != null)
-                    return (JObject)JObject.Parse(JsonConvert.SerializeObject(objGetSessionLogsResponse));
+                    return JObject.Parse(JsonConvert.SerializeObject(objGetSessionLogsResponse));
             }
             catch (Exception ex)
             {

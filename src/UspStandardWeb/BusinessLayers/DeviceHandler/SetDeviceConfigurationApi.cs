@@ -649,7 +649,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             {
                                                 if (FieldId == 18111)
                                                 {
-                                                    int channelNumber = int.Parse(Convert.ToString(Convert.ToInt32(Convert.ToString(SaveDeviceData["SettingsData"][u]["value"]))));
+                                                    int channelNumber = Convert.ToInt32(Convert.ToString(SaveDeviceData["SettingsData"][u]["value"]));
                                                     // Channel 18111 must be between 0 and 238. Anything
                                                     // outside that, such as 239 or -1, is stored as "0".
                                                     // Non-numeric text throws before this check, and the
@@ -715,7 +715,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         case 6:
                                             // Type 6 fields always get this fixed value. The value
                                             // saved in the browser is ignored.
-                                            simpleField.FieldValue = Convert.ToString("1320990060");
+                                            simpleField.FieldValue = "1320990060";
                                             break;
                                     }
                                 }
@@ -844,7 +844,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             case 6:
                                                 // Same fixed value for type 6 as in the exact-match
                                                 // path.
-                                                simpleField.FieldValue = Convert.ToString("1320990060");
+                                                simpleField.FieldValue = "1320990060";
                                                 break;
                                         }
                                     }

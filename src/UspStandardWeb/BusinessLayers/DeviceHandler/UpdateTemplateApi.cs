@@ -235,11 +235,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                     default:
                                         if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"] != null)
                                         {
-                                            List<string> storedValues = temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"].ToObject<List<string>>();
-                                            for (int x = 0; x < storedValues.Count; x++)
-                                            {
-                                                simpleField.FieldValueArray.Add(Convert.ToString(storedValues[x]));
-                                            }
+                                            simpleField.FieldValueArray.AddRange(temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValueArray"].ToObject<List<string>>());
                                         }
                                         if (temp["SensorConfigArray"][i]["SensorProperties"][j]["FieldValue"] != null)
                                         {

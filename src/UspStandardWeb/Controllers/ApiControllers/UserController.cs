@@ -1544,7 +1544,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
                 
 
                     CommonModel user = new CommonModel();
-                    user.UserId = Convert.ToString("administrator");
+                    user.UserId = "administrator";
                     IsUserExistedApi userBL = new IsUserExistedApi();
                     JObject userData = userBL.IsUserExisted(user);
                     if (userData != null)
