@@ -401,7 +401,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             // SensorCrossCalibrationList, so RepeatedId 1 reads
                                             // the first entry. An index outside the list keeps
                                             // the device value.
-                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
+                                            JObject sensorCrossCalibrationObject = CrossCalibrationEntry(sensorCrossCalibrationValues, sensorProperties.RepeatedId);
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["SensorCrossCalibration_SensorIndex"] != null)
                                             {
                                                 String sensorCrossCalibrationValue = sensorCrossCalibrationObject["SensorCrossCalibration_SensorIndex"].ToString();
@@ -423,7 +423,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             // Same 1-based lookup as the sensor-index field.
                                             // RepeatedId 2 reads the second cross-calibration
                                             // entry.
-                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
+                                            JObject sensorCrossCalibrationObject = CrossCalibrationEntry(sensorCrossCalibrationValues, sensorProperties.RepeatedId);
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["cF"] != null)
                                             {
                                                 // The correction factor is scaled by 100 and
@@ -449,7 +449,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         {
                                             // Same 1-based lookup. The calibration time is passed
                                             // on as the browser's text, unconverted.
-                                            JObject sensorCrossCalibrationObject = (sensorProperties.RepeatedId >= 1 && sensorProperties.RepeatedId <= sensorCrossCalibrationValues.Count) ? sensorCrossCalibrationValues[sensorProperties.RepeatedId - 1] : null;
+                                            JObject sensorCrossCalibrationObject = CrossCalibrationEntry(sensorCrossCalibrationValues, sensorProperties.RepeatedId);
                                             if (sensorCrossCalibrationObject != null && sensorCrossCalibrationObject["calibrationTime"] != null)
                                             {
                                                 String calibrationTimeValue = sensorCrossCalibrationObject["calibrationTime"].ToString();
@@ -1076,6 +1076,15 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 ApplicationLogger.Instance.LogEntry(LogLevel.ERROR, e, 0, "", "SetConfigurationToFile", "", 883, "SetConfigurationToFile Exception: " + e.Message, "");
             }
             return null;
+        }
+
+        /// <summary>
+        /// The entry a 1-based RepeatedId names in the cross-calibration list, or null when the
+        /// index lies outside it.
+        /// </summary>
+        private static JObject CrossCalibrationEntry(List<JObject> entries, int repeatedId)
+        {
+            return repeatedId >= 1 && repeatedId <= entries.Count ? entries[repeatedId - 1] : null;
         }
     }
 
