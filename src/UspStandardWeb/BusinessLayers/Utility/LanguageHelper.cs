@@ -8,10 +8,22 @@ namespace UspStandardWeb.BusinessLayers.Utility
     {
 
         /// <summary>
-        /// Copied on each use from the current session's "CurrentResource"
-        /// dictionary. Keys match regardless of case.
+        /// The current session's "CurrentResource" dictionary, with keys that match regardless of
+        /// case. The case-insensitive copy is made once and kept in the session in its place.
         /// </summary>
-        static Dictionary<string, string> resources { get { return new Dictionary<string, string>((Dictionary<string, string>)HttpContext.Current.Session["CurrentResource"], StringComparer.OrdinalIgnoreCase); } }
+        static Dictionary<string, string> resources
+        {
+            get
+            {
+                var current = (Dictionary<string, string>)HttpContext.Current.Session["CurrentResource"];
+                if (current.Comparer != StringComparer.OrdinalIgnoreCase)
+                {
+                    current = new Dictionary<string, string>(current, StringComparer.OrdinalIgnoreCase);
+                    HttpContext.Current.Session["CurrentResource"] = current;
+                }
+                return current;
+            }
+        }
 
         /// <summary>
         /// Spaces are stripped before lookup, so "Save File" finds "SaveFile". A missing key, a
