@@ -466,7 +466,8 @@ namespace UspStandardWeb.Tests
             Browser guest = Guest();
             Func<string, JObject> check = userId => new JObject { { "UserId", userId }, { "token", guest.Token } };
 
-            string locked = guest.Post("/Login/LockUsers", new Dictionary<string, string> { { "lockuserjson", "{\"UserId\":\"WebLock1\"}" } }).Body;
+            string locked = guest.Post("/Login/LockUsers", new Dictionary<string, string> { { "lockuserjson", check("WebLock1").ToString() } }).Body;
+            Assert.Equal("", Guest().Post("/Login/LockUsers", new Dictionary<string, string> { { "lockuserjson", "{\"UserId\":\"WebLock2\"}" } }).Body);
             Assert.True(DateTime.Now - DateTime.Parse(locked) < TimeSpan.FromMinutes(1));
 
             string minutes = guest.Post("/Login/CheckLock", new Dictionary<string, string> { { "checklockjson", check("weblock1").ToString() } }).Body;

@@ -244,6 +244,16 @@ namespace UspStandardWeb.Controllers.ApiControllers
             try
             {
                 JObject fj = JObject.Parse(lockuserjson);
+                JObject getSessionObj = JObject.Parse(System.Convert.ToString(fj["token"]));
+                String acctoken = System.Convert.ToString(getSessionObj["Token"]);
+                String guID = System.Convert.ToString(getSessionObj["guid"]);
+                string Sessionguid = (string)Session[guID];
+
+                string secondaccessToken = System.Web.HttpContext.Current.Session.SessionID;
+                if (acctoken != secondaccessToken || guID != Sessionguid || !Request.IsAjaxRequest())//for Session Hijacking
+                {
+                    return null;
+                }
                 LockUser logindetail = new LockUser();
                 logindetail.User_Id = System.Convert.ToString((fj["UserId"]));
                 LockUserApi login = new LockUserApi();
