@@ -141,21 +141,25 @@ namespace UspStandardWeb.Tests
         [Fact]
         public void ProxySettingsSavedAreReadBackAndAFailedCheckStoresNothing()
         {
-            JToken saved = Post("/ProxySettings/SetProxySettings", "Token", "t", "ProxyOption", "1", "ProxyServer", "proxy.example.net", "ProxyPort", "3128");
+            browser.Open("/SystemSettings/Index");
+            JToken saved = Post("/ProxySettings/SetProxySettings", "Token", browser.Token, "ProxyOption", "1", "ProxyServer", "proxy.example.net", "ProxyPort", "3128");
             Assert.True((bool)saved["Success"]);
 
-            JToken check = Post("/ProxySettings/SetProxySettings", "Token", "t", "ProxyOption", "1", "ProxyServer", "127.0.0.1", "ProxyPort", ClosedPort().ToString(), "IsValidating", "true");
+            JToken check = Post("/ProxySettings/SetProxySettings", "Token", browser.Token, "ProxyOption", "1", "ProxyServer", "127.0.0.1", "ProxyPort", ClosedPort().ToString(), "IsValidating", "true");
             Assert.False((bool)check["Success"]);
             Assert.Equal(122, (int)check["ErrorCode"]);
-            JToken read = Post("/ProxySettings/GetProxySettings", "token", "t");
+            JToken read = Post("/ProxySettings/GetProxySettings", "token", browser.Token);
             Assert.Equal(1, (int)read["ProxyOption"]);
             Assert.Equal("proxy.example.net", (string)read["ProxyServer"]);
             Assert.Equal(3128, (int)read["ProxyPort"]);
         }
 
         [Fact]
-        public void ProxySettingsWithoutATokenAreInvalidInput()
+        public void ProxySettingsWithoutThePagesTokenAreInvalidInput()
         {
+            string other = new JObject { { "Token", "t" }, { "guid", "g" } }.ToString();
+            Assert.Equal(400, (int)Post("/ProxySettings/SetProxySettings", "Token", other, "ProxyOption", "1")["ErrorCode"]);
+            Assert.Equal(400, (int)Post("/ProxySettings/GetProxySettings", "token", other)["ErrorCode"]);
             Assert.Equal(400, (int)Post("/ProxySettings/SetProxySettings", "ProxyOption", "1")["ErrorCode"]);
             Assert.Equal(400, (int)Post("/ProxySettings/GetProxySettings")["ErrorCode"]);
         }

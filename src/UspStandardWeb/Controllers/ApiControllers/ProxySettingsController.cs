@@ -4,6 +4,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using com.honeywell.usp.message.operations.database;
 using UspStandardWeb.BusinessLayers.SystemSettingHandler;
+using UspStandardWeb.Helpers;
 using UspStandardWeb.Models;
 using com.honeywell.usp.common.applicationlogger;
 using System.Reflection;
@@ -25,7 +26,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
             string serialized;
             try
             {
-                if (string.IsNullOrWhiteSpace(proxySettingsRequestHeader.Token))
+                if (string.IsNullOrWhiteSpace(proxySettingsRequestHeader.Token) || !Helper.IsValidRequest(proxySettingsRequestHeader.Token))
                 {
                     serialized = JsonConvert.SerializeObject(new { ErrorCode = com.honeywell.usp.message.models.errorcode.ErrorCodeTable.INVALID_INPUT });
                     return JObject.Parse(serialized);
@@ -61,7 +62,7 @@ namespace UspStandardWeb.Controllers.ApiControllers
             string serialized;
             try
             {
-                if (string.IsNullOrWhiteSpace(token))
+                if (string.IsNullOrWhiteSpace(token) || !Helper.IsValidRequest(token))
                 {
                     serialized = JsonConvert.SerializeObject(new { ErrorCode = com.honeywell.usp.message.models.errorcode.ErrorCodeTable.INVALID_INPUT });
                     return JObject.Parse(serialized);
