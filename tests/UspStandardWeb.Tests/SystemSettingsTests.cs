@@ -322,10 +322,11 @@ namespace UspStandardWeb.Tests
         }
 
         [Fact]
-        public void NetworkParamsAreSentToTheDeviceOnlyWithValidAddresses()
+        public void NetworkParamsAreSentToTheDeviceOnlyFromThePageAndWithValidAddresses()
         {
             var network = new JObject { { "networkType", 1 }, { "ipAddress", "10.0.0.5" }, { "subnetMask", "255.255.255.0" }, { "gateway", "10.0.0.1" }, { "serialNumber", "NS-0009" } };
             Assert.Equal(0, (int)Post("/Utility/SetNetworkParams", "networkParamsObj", network.ToString())["ErrorCode"]);
+            Assert.Null(browser.Post("/Utility/SetNetworkParams", Form("networkParamsObj", network.ToString()), ajax: false).Json);
 
             network["gateway"] = "10.0.0.300";
             Assert.Equal(121, (int)Post("/Utility/SetNetworkParams", "networkParamsObj", network.ToString())["ErrorCode"]);

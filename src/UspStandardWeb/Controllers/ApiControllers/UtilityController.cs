@@ -1240,6 +1240,10 @@ namespace UspStandardWeb.Controllers.ApiControllers
         public JObject SetNetworkParams(string networkParamsObj)
         {
 
+            if (!Request.IsAjaxRequest() || Convert.ToString(Session["SessionHeaderAjax"]) != Request.Headers["X-Csrf-Token"])
+            {
+                return null;
+            }
             SendCommandToDevice req = new SendCommandToDevice();
             req.DeviceCommandDetails = new DeviceCommandDetails();
             req.DeviceCommandDetails.DeviceCommonInfo = new DeviceCommonInfo();
