@@ -36,6 +36,7 @@ namespace UspStandardWeb.Tests
             Assert.Contains("<title>Device detail</title>", page.Body);
             Assert.Contains("Role <span id=\"role-id\">1</span>", page.Body);
             Assert.Contains("<title>Users</title>", browser.Open("/WorkForce/UserDetail").Body);
+            Assert.Contains("<title>User profile</title>", browser.Open("/UserProfile/UserProfile").Body);
         }
 
         [Fact]
@@ -47,6 +48,7 @@ namespace UspStandardWeb.Tests
 
             Assert.Contains("<title>Sign in</title>", page.Body);
             Assert.Contains("id=\"session-ended\"", page.Body);
+            Assert.Contains("<title>Sign in</title>", browser.Open("/UserProfile/UserProfile").Body);
             Assert.DoesNotContain("id=\"session-ended\"", browser.Open("/NewUser/Index").Body);
         }
 

@@ -4,14 +4,19 @@ using System.Web.Mvc;
 namespace UspStandardWeb.Controllers.ViewControllers
 {
     /// <summary>
-    /// Renders without a session check. Unlike the WorkForce pages, no RoleId is passed.
+    /// Requires Session["User"], as the WorkForce pages do; unlike them, no RoleId is passed.
     /// </summary>
     public class UserProfileController : Controller
     {
         // GET: UserProfile
         public ActionResult UserProfile()
         {
-            return View();
+            if (Session["User"] != null)
+            {
+                return View();
+            }
+            TempData["PersonName"] = "false";
+            return RedirectToAction("Index", "Home");
         }
     }
 }
