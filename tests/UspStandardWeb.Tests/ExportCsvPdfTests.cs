@@ -198,7 +198,7 @@ namespace UspStandardWeb.Tests
             Assert.Equal(-1, Row(rows, "TEST TYPE"));
             int header = Row(rows, "SERIAL NUMBER,");
             Assert.Equal("SERIAL NUMBER,DEVICE TYPE,START TIME,DEVICE USER,DURATIONSECS,EVENT TYPE,SENSOR NAME,PEAK VALUE", rows[header]);
-            Assert.EndsWith(",42,High Alarm,H2S,31", rows[header + 1]);
+            Assert.EndsWith(",Jo Smith,42,High Alarm,H2S,31", rows[header + 1]);
             Assert.Equal(",,,,,Stel Alarm,CO,60", rows[header + 2]);
             Assert.Equal("Total number of reports,1", rows[header + 4]);
         }

@@ -220,7 +220,6 @@ namespace UspStandardWeb.Controllers.ApiControllers
 
                     if (reportType == "AllDevicesEvents")
                     {
-                        wsColumn--;
                         // EventReportData is JSON text, and its SensorProps value is itself JSON
                         // text holding a SensorProps key, so each level is parsed in turn.
                         var eventReport = JObject.Parse(jToken["EventReportData"].ToString());
@@ -247,9 +246,10 @@ namespace UspStandardWeb.Controllers.ApiControllers
                             wsColumn++;
                         }
 
-                        cell = (wsReports.Cells[currRow + 1, wsColumn]);//For Duration
+                        // The Duration column above had the record's own value; the event's
+                        // duration replaces it in the same column.
+                        cell = (wsReports.Cells[currRow + 1, wsColumn - 1]);//For Duration
                         cell.Value = eventReport["Duration"];
-                        wsColumn++;
 
                         // Column where every sensor triple starts; each entry of sensorProps goes
                         // on its own row, starting in these same three columns.
