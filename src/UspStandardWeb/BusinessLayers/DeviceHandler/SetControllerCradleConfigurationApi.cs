@@ -219,7 +219,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         List<SimpleField> devicePropertiesList = JsonConvert.DeserializeObject<List<SimpleField>>(Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"]));
                     }
 
-                    List<int> fieldidlist = new List<int>();
+                    List<int> pairedCurrentList = new List<int>();
                     List<int> pairedEditList = new List<int>();
                     // Parent 101 is always accepted by the DevicePropertyFieldId check near the
                     // end. Parents of paired edits are added as they pair.
@@ -250,10 +250,6 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                 {
                                     repeatedId1 = int.Parse(Convert.ToString(SaveDeviceData["SettingsData"][arraycnt1]["RepeatedId"]));
                                 }
-                                // Every edit's fieldId is added once per current property, so the
-                                // list holds repeats. Only membership matters for the carry-over
-                                // check.
-                                fieldidlist.Add(fieldid1);
                                 // A current property and an edit pair up only when FieldId,
                                 // ParentId and RepeatedId all agree. A missing RepeatedId reads as
                                 // -1 on both sides, so if both lack it they pair on FieldId and
@@ -265,6 +261,8 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                         zonelist.Add(parentid1);
                                     if (pairedEditList.IndexOf(arraycnt1) == -1)
                                         pairedEditList.Add(arraycnt1);
+                                    if (pairedCurrentList.IndexOf(arraycnt) == -1)
+                                        pairedCurrentList.Add(arraycnt);
                                     SimpleField deviceProp = new SimpleField();
                                     if (Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"][arraycnt]["FieldType"]) != null)
                                     {
@@ -360,11 +358,11 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                         for (int arraycnt = 0; arraycnt < CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"].Count(); arraycnt++)
                         {
                             int fieldid = int.Parse(Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"][arraycnt]["FieldId"]));
-                            // This carries over current properties that no edit names. The match
-                            // is by FieldId alone, whatever the parent or repeat. 18011 and
+                            // This carries over current properties that paired with no edit, so
+                            // the other repeats and parents of an edited FieldId stay. 18011 and
                             // 18501–18507 are never carried over; they are sent only when an edit
                             // supplies them in the loop below.
-                            if(fieldid != 18501 && fieldid != 18502 && fieldid != 18503  && fieldid != 18504  && fieldid != 18505 && fieldid != 18506 && fieldid != 18507  && fieldid != 18011  &&  fieldidlist.IndexOf(fieldid) < 0) {
+                            if(fieldid != 18501 && fieldid != 18502 && fieldid != 18503  && fieldid != 18504  && fieldid != 18505 && fieldid != 18506 && fieldid != 18507  && fieldid != 18011  &&  pairedCurrentList.IndexOf(arraycnt) < 0) {
                                 SimpleField deviceProp = new SimpleField();
                                 deviceProp.FieldId = int.Parse(Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"][arraycnt]["FieldId"]));
                                 deviceProp.FieldType = int.Parse(Convert.ToString(CurrentDeviceData["DeviceConfigInfo"]["DeviceProperties"][arraycnt]["FieldType"]));
