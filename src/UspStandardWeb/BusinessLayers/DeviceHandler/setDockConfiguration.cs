@@ -501,6 +501,12 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                                             continue;
 
                                     }
+                                    // A property with a RepeatedId was added above, from the
+                                    // setting with the same repeated id only.
+                                    if (repeatedId != -1)
+                                    {
+                                        continue;
+                                    }
 
 
                                     SimpleField simpleField = new SimpleField();
