@@ -29,8 +29,8 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
         private static readonly ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
         /// <summary>
         /// These fields hold per-call state set at the start of SetDeviceConfiguration.
-        /// _intellidocxConfigBase and _deviceProperties are created once per instance and are not
-        /// reset between calls.
+        /// _intellidocxConfigBase is created once per instance and is not reset between calls;
+        /// _deviceProperties is made new on every call.
         /// </summary>
         private IEnumerable<SimpleField> _settingsData;
         private JObject _currrentDeviceData;
@@ -74,6 +74,7 @@ namespace UspStandardWeb.BusinessLayers.DeviceHandler
                 // slot there (1 to 4). The current device data must have an entry at the same
                 // index.
                 _iDevicePropertiesIndex = 0;
+                _deviceProperties = new DeviceConfigInfo();
                 _currrentDeviceData = CurrentDeviceData;
                 _saveDeviceData = SaveDeviceData;
                 _setIntelliDocxClip = SetIntelliDocxClip;
